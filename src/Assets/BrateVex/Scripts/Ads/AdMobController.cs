@@ -1,0 +1,120 @@
+#if (UNITY_ANDROID || UNITY_IOS) && !UNITY_EDITOR
+using System.Collections;
+using UnityEngine;
+
+namespace Assets.BrateVex.Scripts.Ads
+{
+    public class AdMobController : SingletonMonoBehaviour<AdMobController>
+    {
+        private const string BrateVexPublisherID = "pub-0000000000000000";
+        private const string iOSAdUnitID = "ca-app-" + BrateVexPublisherID + "/0000000001";
+        private const string AndroidAdUnitID = "ca-app-" + BrateVexPublisherID + "/0000000002";
+
+        private const string iOSInsterstitialUnityID = "ca-app-" + BrateVexPublisherID + "/0000000003";
+        private const string AndroidInsterstitialUnityID = "ca-app-" + BrateVexPublisherID +
+                                                           "/0000000004";
+
+        /// <summary>
+        /// This will show an ad every X request
+        /// </summary>
+        public int ShowAdsEveryXRequests = 5;
+
+        private int _currentRequest = 0;
+        private bool _requestedInstertitial = false;
+        private bool _showingTopBanner = false;
+        private int _topBannerStack = 0;
+
+        #region Standard MonoBehaviour
+
+        public void Start()
+        {
+            AdMob.interstitialReceivedAdEvent += () =>
+            {
+                Debug.Log("Received Interstitial ad from AdMob!");
+            };
+        }
+
+        public void Update()
+        {
+        }
+        #endregion
+        #region Public
+        public void IncreaseTopBannerStack()
+        {
+            _topBannerStack++;
+        }
+
+        public void DecreaseTopBannerStack()
+        {
+            _topBannerStack--;
+        }
+
+        public void CreateTopBanner()
+        {
+            StartCoroutine(CreateTopBannerCoRoutine());
+        }
+
+        private IEnumerator CreateTopBannerCoRoutine()
+        {
+            Handheld.StartActivityIndicator();
+            AdMob.createBanner(iOSAdUnitID, AndroidAdUnitID, AdMobBanner.SmartBanner, AdMobLocation.TopCenter);
+            _showingTopBanner = true;
+            Handheld.StopActivityIndicator();
+            yield break;
+        }
+
+        public void TryDestroyTopBanner()
+        {
+            if (!_showingTopBanner)
+            {
+                return;
+            }
+
+            _showingTopBanner = false;
+
+            AdMob.destroyBanner();
+        }
+
+        private void RequestInterstitial()
+        {
+            _requestedInstertitial = true;
+
+            AdMob.requestInterstital(AndroidInsterstitialUnityID, iOSInsterstitialUnityID);
+        }
+
+        public bool TryShowInterstitialAd()
+        {
+            if (!AdMob.isInterstitalReady())
+            {
+                return false;
+            }
+
+            StartCoroutine(DisplayInterstitalCoRoutine());
+            return true;
+        }
+
+        private IEnumerator DisplayInterstitalCoRoutine()
+        {
+            _currentRequest++;
+            if (_currentRequest < ShowAdsEveryXRequests)
+            {
+                yield break;
+            }
+
+            _currentRequest = 0;
+
+            Handheld.StartActivityIndicator();
+            AdMob.displayInterstital();
+            Handheld.StopActivityIndicator();
+            _requestedInstertitial = false;
+        }
+
+        public void TagUserAsChild()
+        {
+            AdMob.setTagForChildDirectedTreatment(true);
+        }
+
+        #endregion
+    }
+}
+#endif
