@@ -176,10 +176,9 @@ public class CenserScript : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// If ShotsPerAmmoGauge is an integer field this division is integer, giving 0 for values above
-	/// 1.
+	/// One shot's share of the gauge; a float division, as ShotsPerAmmoGauge is an int.
 	/// </summary>
-	float _ammoGaugeRequiredToShoot { get { return 1/Game.Instance.GameConfiguration.ShotsPerAmmoGauge; } }
+	float _ammoGaugeRequiredToShoot { get { return 1f/Game.Instance.GameConfiguration.ShotsPerAmmoGauge; } }
 
 	public void Shoot() {
 		AudioController.Play("PopeShoots");

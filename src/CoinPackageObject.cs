@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Assets.aaaGame.Scripts.Infra.Products;
-using Assets.aaaGame.Scripts.Infra.Tutorial;
 using Assets.aaaGame.Scripts.Infra;
 using Newtonsoft.Json; 
 

@@ -269,13 +269,14 @@ public class PlayerData
         }
 
         #region Account Switch Detection
-        // A local copy tied to a different Parse account returns here with the future still unset.
+        // A local copy tied to a different Parse account gives way to the online copy.
         if (!string.IsNullOrEmpty(localPlayerData.ParseID) && !string.Equals(localPlayerData.ParseID, onlinePlayerData.ParseID))
         {
             Debug.Log(string.Format(
                 "Choosing Online data: different parse account than current player data! Local Stored ID: {0}; Online ID: {1}",
                 localPlayerData.ParseID, onlinePlayerData.ParseID));
 
+            future.Value = onlinePlayerData;
             return future;
         }
         #endregion
@@ -385,6 +386,8 @@ public class PlayerData
 
         if (parseUser == null)
             return null;
+
+        playerData.ParseID = parseUser.ObjectId;
 
         var userKeyValuesSB = new StringBuilder("Parse User Keys and Values: ");
 

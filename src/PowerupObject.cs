@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Assets.aaaGame.Scripts.Infra.Products;
 using Newtonsoft.Json;
-using Assets.aaaGame.Scripts.Infra.Tutorial;
 using Assets.aaaGame.Scripts.Infra;
 
 /// <summary>

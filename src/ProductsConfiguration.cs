@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.BrateVex.Scripts.Infra;
 
 [System.Serializable]
 public class ProductsConfiguration : ScriptableObject
@@ -25,9 +26,8 @@ public class ProductsConfiguration : ScriptableObject
         {
             PowerupObject product = PowerupObjects[i];
 
-            // Maxed power-ups return -1, which is never more than the coin count, so they count as
-            // affordable too.
-            if (product.GetNextRankPrice() > Game.Instance.CurrentPlayerData.Coins)
+            // Maxed power-ups return -1 and cannot be bought, like ranks that cost more than the coins.
+            if (product.GetNextRankPrice() < 0 || product.GetNextRankPrice() > Game.Instance.CurrentPlayerData.Coins)
             {
                 continue;
             }

@@ -36,6 +36,13 @@ namespace Assets.BrateVex.Scripts.Ads
 
         public void Update()
         {
+            if (!_requestedInstertitial)
+                RequestInterstitial();
+
+            if (_topBannerStack > 0 && !_showingTopBanner)
+                CreateTopBanner();
+            else if (_topBannerStack <= 0)
+                TryDestroyTopBanner();
         }
         #endregion
         #region Public

@@ -13,6 +13,7 @@ namespace Assets.BrateVex.Scripts.Example
     {
         public void Start()
         {
+            StartCoroutine(TestMethod());
         }
 
         public System.Collections.IEnumerator TestMethod()

@@ -70,6 +70,8 @@ namespace Assets.BrateVex.Scripts.Infra
             if (state && GameStateMachine.Instance.CurrentState)
                 GameStateMachine.Instance.CurrentState.PlayStateSoundtrack();
 
+            if (savePlayerData)
+                CurrentPlayerData.SaveData();
         }
 
         public void SetSfxActive(bool state, bool savePlayerData = true)
@@ -79,6 +81,8 @@ namespace Assets.BrateVex.Scripts.Infra
 
             CurrentPlayerData.SFXEnabled = state;
 
+            if (savePlayerData)
+                CurrentPlayerData.SaveData();
         }
 
         public long LastScore;
@@ -104,7 +108,7 @@ namespace Assets.BrateVex.Scripts.Infra
 
             Debug.Log(string.Format("Loading Player Data"));
 
-            PanelController.Instance.LoadingController.SetLoadingState(isLoading: true);
+            PanelController.Instance.LoadingController.SetLoadingState(state: true);
 
             yield return StartCoroutine(LoadPlayerData());
 
@@ -133,7 +137,7 @@ namespace Assets.BrateVex.Scripts.Infra
             yield return StartCoroutine(CustomInit());
 
             _initialized = true;
-            PanelController.Instance.LoadingController.SetLoadingState(isLoading: false);
+            PanelController.Instance.LoadingController.SetLoadingState(state: false);
 
             Debug.LogWarning("Game initialized!");
 
@@ -141,7 +145,7 @@ namespace Assets.BrateVex.Scripts.Infra
 
             // Reports the wall-clock time from the start of Init, including the network and
             // Facebook waits; 3.5 s is sent as 3.5.
-            AnalyticsController.Instance.TrackDesignEvent(designEvent: "GameInitialized", valueName: "InitializationTime", value: Convert.ToSingle(initTimeSpan.TotalSeconds));
+            AnalyticsController.Instance.TrackDesignEvent(eventName: "GameInitialized", parameterName: "InitializationTime", parameterValue: Convert.ToSingle(initTimeSpan.TotalSeconds));
 
             PanelController.Instance.FadeController.FadeIn();
         }

@@ -109,7 +109,7 @@ namespace Assets.BrateVex.Scripts.Infra
 
         public IEnumerator LoadState(Future future, bool isRestart)
         {
-            PanelController.Instance.LoadingController.SetLoadingState(isLoading: true);
+            PanelController.Instance.LoadingController.SetLoadingState(state: true);
 
             if (_instantiatedPanels == null)
                 _instantiatedPanels = new List<GameObject>();
@@ -137,7 +137,7 @@ namespace Assets.BrateVex.Scripts.Infra
             if (!future.HasException)
                 future.SetAsFinished();
 
-            PanelController.Instance.LoadingController.SetLoadingState(isLoading: false);
+            PanelController.Instance.LoadingController.SetLoadingState(state: false);
         }
 
         public IEnumerator OnStateEnabled()

@@ -207,6 +207,7 @@ namespace Assets.aaaGame.Scripts.Core
             }
 
             CurrentInGameState.enemyKilled(_scoreReward);
+            DisplayScoreReward();
             _state = EnemyState.Dead;
             // At most one drop per kill: a coin is only tried when no power-up dropped, so the
             // coin chance applies to the rest.

@@ -77,7 +77,7 @@ namespace Assets.aaaGame.Scripts.GUI
             LeaderboardsScopeButton.gameObject.SetActive(FB.IsLoggedIn);
             ShareButton.gameObject.SetActive(FB.IsLoggedIn);
 
-            // The main camera is turned off while this panel is shown.
+            // The main camera is turned off while this panel is shown, and back on when it closes.
             _camera = Camera.main;
             if (_camera)
                 _camera.enabled = false;
@@ -102,6 +102,8 @@ namespace Assets.aaaGame.Scripts.GUI
                 AudioController.UnpauseMusic();
 
             AdMobController.Instance.DecreaseTopBannerStack();
+            if (_camera)
+                _camera.enabled = true;
         }
 
         protected override void AwakeTasks()

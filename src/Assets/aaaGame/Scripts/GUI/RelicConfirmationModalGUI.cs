@@ -31,9 +31,8 @@ namespace Assets.aaaGame.Scripts.GUI
 			
 			TitleLabel.text = Language.Get(targetPowerupObject.Name);
 
-			// The description shown is two ranks beyond CurrentPowerupRank, e.g. rank 0 shows the
-			// text for rank 2.
-			var currentRank = targetPowerupObject.CurrentPowerupRank + 2;
+			// The description shown is the next rank's, matching the price and duration below.
+			var currentRank = targetPowerupObject.CurrentPowerupRank + 1;
 
 			var description = targetPowerupObject.GetDescription(currentRank);
 			

@@ -1,3 +1,4 @@
+using Assets.BrateVex.Scripts.Extension;
 using Assets.BrateVex.Scripts.Infra;
 using UnityEngine;
 

@@ -1,0 +1,17 @@
+using Assets.aaaGame.Scripts.GUI;
+
+namespace Assets.aaaGame.Scripts.States
+{
+    public class MainMenuState : PopeGameState
+    {
+        public void showLeaderBoards()
+        {
+            SingletonMonoBehaviour<GameStateMachine>.Instance.ChangeState(typeof(LeaderboardsState));
+        }
+
+        public void showTutorial()
+        {
+            ShowModalWindow(typeof(TutorialModalGUI));
+        }
+    }
+}

@@ -1,0 +1,5 @@
+public enum LeaderboardScopeEnum
+{
+    Friends,
+    World
+}

@@ -1,0 +1,284 @@
+// Stand-in for the Unity engine: Time, Input, Application, PlayerPrefs, Debug, SystemInfo, Handheld and the Android bridge.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static float _fixed;
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad { get { return time; } }
+        public static float smoothDeltaTime { get { return deltaTime; } }
+        public static int frameCount { get; private set; }
+        public static float timeScale { get; set; } = 1;
+        public static float fixedTime { get { return time; } }
+        public static float fixedDeltaTime { get { return _fixed > 0 ? _fixed : 1f / Application.targetFrameRate; } set { _fixed = value; } }
+        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+
+        internal static void Reset()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = _fixed = 0;
+            frameCount = 0;
+            timeScale = 1;
+        }
+
+        internal static void Advance()
+        {
+            frameCount++;
+            unscaledDeltaTime = 1f / Application.targetFrameRate;
+            deltaTime = unscaledDeltaTime * timeScale;
+            unscaledTime += unscaledDeltaTime;
+            realtimeSinceStartup += unscaledDeltaTime;
+            time += deltaTime;
+        }
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 rawPosition { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public class Gyroscope
+    {
+        public bool enabled { get; set; }
+        public Quaternion attitude { get; set; } = Quaternion.identity;
+        public Vector3 gravity { get; set; }
+        public Vector3 rotationRate { get; set; }
+        public Vector3 userAcceleration { get; set; }
+        public float updateInterval { get; set; }
+    }
+
+    public static class Input
+    {
+        internal static readonly Queue<Touch[]> queue = new Queue<Touch[]>();
+        internal static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+        static HashSet<KeyCode> _held = new HashSet<KeyCode>(), _up = new HashSet<KeyCode>();
+        static Touch[] _touches = new Touch[0];
+
+        public static Gyroscope gyro { get; private set; } = new Gyroscope();
+        public static Vector3 acceleration { get { return EngineHost.Acceleration; } }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static bool anyKey { get { return _held.Count > 0; } }
+        public static bool anyKeyDown { get { return _held.Count > 0; } }
+        public static int touchCount { get { return _touches.Length; } }
+        public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
+        public static Touch GetTouch(int index) { return _touches[index]; }
+        public static bool GetKey(KeyCode key) { return _held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return _held.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
+        public static float GetAxis(string axisName) { return 0; }
+        public static bool GetButton(string buttonName) { return false; }
+        public static bool GetButtonDown(string buttonName) { return false; }
+
+        // A pressed key is down (and held) for the next frame, up the frame after.
+        internal static void Advance()
+        {
+            _touches = queue.Count > 0 ? queue.Dequeue() ?? new Touch[0] : new Touch[0];
+            _up = new HashSet<KeyCode>(_held.Except(pressed));
+            _held = pressed;
+            pressed = new HashSet<KeyCode>();
+        }
+
+        internal static void Reset()
+        {
+            queue.Clear();
+            pressed = new HashSet<KeyCode>();
+            _held = new HashSet<KeyCode>();
+            _up = new HashSet<KeyCode>();
+            _touches = new Touch[0];
+            gyro = new Gyroscope();
+        }
+    }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
+        Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
+        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
+        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = Hugarian
+    }
+
+    public static class Application
+    {
+        internal static NetworkReachability reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static int targetFrameRate { get; set; } = 45;
+        public static bool runInBackground { get; set; }
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static string persistentDataPath { get; internal set; } = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") ?? Path.GetFullPath(".data");
+        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
+        public static string dataPath { get { return AppContext.BaseDirectory; } }
+        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
+        public static bool isEditor { get { return false; } }
+        public static bool isMobilePlatform { get { return true; } }
+        public static bool isPlaying { get { return true; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+        public static NetworkReachability internetReachability { get { return reachability; } }
+        public static string version { get { return "1.0"; } }
+        public static string unityVersion { get { return "5.6.0f3"; } }
+        public static string productName { get; set; } = "Game";
+        public static string identifier { get; set; } = "com.example.game";
+        public static string bundleIdentifier { get { return identifier; } }
+
+        public static void Quit()
+        {
+            foreach (var mb in Engine.Behaviours())
+                if (!mb.destroyed && mb.go.Live) Messages.Invoke(mb, "OnApplicationQuit");
+            PlayerPrefs.Save();
+            EngineHost.QuitRequested = true;
+        }
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
+        public static void CaptureScreenshot(string filename) { Debug.Log("Application.CaptureScreenshot " + filename); }
+    }
+
+    // Kept in playerprefs.json in the data folder: loaded on first use, written by Save (and Application.Quit).
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> _values;
+
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (_values != null) return _values;
+                var path = FilePath;
+                _values = File.Exists(path)
+                    ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(path)) ?? new Dictionary<string, object>()
+                    : new Dictionary<string, object>();
+                return _values;
+            }
+        }
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
+        internal static void Reset() { _values = null; }
+
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
+        public static void DeleteKey(string key) { Values.Remove(key); }
+        public static void DeleteAll() { Values.Clear(); }
+        public static void SetString(string key, string value) { Values[key] = value ?? ""; }
+        public static void SetInt(string key, int value) { Values[key] = (long)value; }
+        public static void SetFloat(string key, float value) { Values[key] = (double)value; }
+        public static string GetString(string key) { return GetString(key, ""); }
+        public static string GetString(string key, string defaultValue) { object v; return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
+        public static int GetInt(string key) { return GetInt(key, 0); }
+        public static int GetInt(string key, int defaultValue) { object v; return Values.TryGetValue(key, out v) && v is long l ? (int)l : defaultValue; }
+        public static float GetFloat(string key) { return GetFloat(key, 0); }
+        public static float GetFloat(string key, float defaultValue)
+        {
+            object v;
+            if (!Values.TryGetValue(key, out v)) return defaultValue;
+            return v is double d ? (float)d : v is long l ? l : defaultValue;
+        }
+
+        public static void Save()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
+        }
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        static readonly object _lock = new object();
+        public static event Action<LogType, string> Logged;
+        public static bool isDebugBuild { get { return true; } }
+
+        static void Write(LogType type, string message)
+        {
+            var level = type == LogType.Log ? "Log" : type.ToString();
+            lock (_lock) Console.Out.WriteLine("[" + level + "] " + message);
+            var h = Logged;
+            if (h != null) h(type, message);
+        }
+        static string Text(object message) { return message == null ? "Null" : message.ToString(); }
+
+        public static void Log(object message) { Write(LogType.Log, Text(message)); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogWarning(object message) { Write(LogType.Warning, Text(message)); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogError(object message) { Write(LogType.Error, Text(message)); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message + Environment.NewLine + exception.StackTrace); }
+        public static void LogException(Exception exception, Object context) { LogException(exception); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogFormat(Object context, string format, params object[] args) { LogFormat(format, args); }
+        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+        public static void LogWarningFormat(Object context, string format, params object[] args) { LogWarningFormat(format, args); }
+        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+        public static void LogErrorFormat(Object context, string format, params object[] args) { LogErrorFormat(format, args); }
+        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Text(message)); }
+        public static void Assert(bool condition, object message, Object context) { Assert(condition, message); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0) { }
+        public static void Break() { }
+    }
+
+    public static class SystemInfo
+    {
+        public static bool supportsGyroscope { get { return false; } }
+        public static bool supportsAccelerometer { get { return true; } }
+        public static bool supportsVibration { get { return true; } }
+        public static string deviceUniqueIdentifier { get { return "0123456789abcdef"; } }
+        public static string deviceModel { get { return "Stand-in Device"; } }
+        public static string deviceName { get { return "stand-in"; } }
+        public static string operatingSystem { get { return "Android OS 7.0 / API-24"; } }
+        public static int systemMemorySize { get { return 2048; } }
+    }
+
+    public static class Handheld
+    {
+        public static void StartActivityIndicator() { Debug.Log("Handheld.StartActivityIndicator"); }
+        public static void StopActivityIndicator() { Debug.Log("Handheld.StopActivityIndicator"); }
+        public static void Vibrate() { Debug.Log("Handheld.Vibrate"); }
+    }
+
+    // The Android bridge: each call is logged; nothing answers.
+    public class AndroidJavaObject : IDisposable
+    {
+        protected readonly string className;
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; Debug.Log(GetType().Name + " " + className + Args(args)); }
+        static string Args(object[] args) { return "(" + string.Join(", ", (args ?? new object[0]).Select(a => a == null ? "null" : a.ToString())) + ")"; }
+        void Note(string what, string name, object[] args) { Debug.Log("AndroidJava " + className + "." + what + " " + name + Args(args)); }
+        public void Call(string methodName, params object[] args) { Note("Call", methodName, args); }
+        public T Call<T>(string methodName, params object[] args) { Note("Call", methodName, args); return Default<T>(methodName); }
+        public void CallStatic(string methodName, params object[] args) { Note("CallStatic", methodName, args); }
+        public T CallStatic<T>(string methodName, params object[] args) { Note("CallStatic", methodName, args); return Default<T>(methodName); }
+        public T Get<T>(string fieldName) { Note("Get", fieldName, null); return Default<T>(fieldName); }
+        public void Set<T>(string fieldName, T value) { Note("Set", fieldName, new object[] { value }); }
+        public T GetStatic<T>(string fieldName) { Note("GetStatic", fieldName, null); return Default<T>(fieldName); }
+        public void SetStatic<T>(string fieldName, T value) { Note("SetStatic", fieldName, new object[] { value }); }
+        static T Default<T>(string name)
+        {
+            return typeof(AndroidJavaObject).IsAssignableFrom(typeof(T)) ? (T)(object)new AndroidJavaObject(name) : default(T);
+        }
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}
