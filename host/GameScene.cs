@@ -207,7 +207,8 @@ namespace Host
             Button(t, "getCoins", gui, "getCoins_ButtonClick", "Get coins");
             Button(t, "showTutorial", gui, "showTutorial_ButtonClick", "How to play");
             gui.FacebookLoginButton = Button(t, "facebookLogin", gui, "facebookLogin_ButtonClick");
-            gui.FacebookLoginLabel = Label(gui.FacebookLoginButton.transform, "FacebookLoginLabel");
+            // MainMenuGUI writes this label only when the log-in state changes: logged out to start.
+            gui.FacebookLoginLabel = Label(gui.FacebookLoginButton.transform, "FacebookLoginLabel", Language.Get("Misc_Login"));
             gui.UserPictureTexture = Texture(t, "UserPictureTexture");
             gui.UserPictureTexture.enabled = false;
             return Prefab(go);
@@ -235,7 +236,8 @@ namespace Host
             var t = go.transform;
             gui.ScoreLabel = Label(t, "ScoreLabel");
             gui.ComboLabel = Label(t, "ComboLabel");
-            gui.CoinsLabel = Label(t, "CoinsLabel");
+            // InGameGUI writes the coins only when they change from 0.
+            gui.CoinsLabel = Label(t, "CoinsLabel", "0");
             gui.BarHighlightSprite = Sprite2D(t, "BarHighlightSprite");
             gui.AmmoGaugeSlider = Add<UISlider>(Go("AmmoGaugeSlider", t));
             gui.AmmoGaugeSlider.foregroundWidget = Sprite2D(gui.AmmoGaugeSlider.transform, "AmmoGaugeForeground");
@@ -254,6 +256,9 @@ namespace Host
             item.FacebookLoginButton = Button(t, "facebookLogin", item, "facebookLogin_ButtonClick");
             item.FacebookLoginLabel = Label(item.FacebookLoginButton.transform, "FacebookLoginLabel", "Login");
             item.InviteFriendsButton = Button(t, "inviteFriends", item, "inviteFriends_ButtonClick", "Invite");
+            // Hidden until UpdateLeaderboard finds credentials and a live session: without them
+            // only the login button shows.
+            item.InviteFriendsButton.gameObject.SetActive(false);
             item.SortedLeaderboardEntries = Enumerable.Range(1, 4).Select(i =>
             {
                 var entry = Add<LeaderboardGUIEntry>(Go("LeaderboardEntry" + i, t));

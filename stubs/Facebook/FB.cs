@@ -121,7 +121,10 @@ namespace Facebook.Unity
             var parts = query.TrimStart('/').Split(new[] { '?' }, 2);
             var path = parts[0].Split('/');
             var args = parts.Length > 1 ? parts[1].Split('&') : new string[0];
-            if (account == null) result.Error = "Not logged in";
+            var picture = path.Length == 2 && path[1] == "picture";
+            var pictureFile = Path.Combine(Path.GetFullPath(Application.persistentDataPath), "pictures", path[0] + ".png");
+            // A user's picture is public on the Graph API: with a picture file it is answered without a session too.
+            if (account == null && !(picture && path[0] != "me" && File.Exists(pictureFile))) result.Error = "Not logged in";
             else if (method != HttpMethod.GET) result.Error = "Unsupported method " + method;
             else if (path.Length == 1 && path[0] == "me")
             {
@@ -133,10 +136,10 @@ namespace Facebook.Unity
                         me[p.Name] = p.Name == "friends" ? new JObject { ["data"] = Friends(account) } : p.Value;
                 result.RawResult = me.ToString(Newtonsoft.Json.Formatting.None);
             }
-            else if (path.Length == 2 && path[1] == "picture")
+            else if (picture)
             {
                 var id = path[0] == "me" ? (string)account["id"] : path[0];
-                if (id != (string)account["id"] && !Friends(account).Any(f => (string)f["id"] == id))
+                if (account != null && id != (string)account["id"] && !Friends(account).Any(f => (string)f["id"] == id))
                     result.Error = "Unknown user " + id;
                 else
                 {

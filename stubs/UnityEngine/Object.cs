@@ -33,7 +33,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) { Destroy(obj, 0); }
         public static void Destroy(Object obj, float t) { if (obj) Engine.DestroyLater(obj, t); }
         public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
         public static void DontDestroyOnLoad(Object target) { }
 
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null, null, false); }
@@ -87,7 +86,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf { get { return _active; } }
         public bool activeInHierarchy { get { return _active && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); } }
-        public bool isStatic { get; set; }
         internal bool IsTemplate { get { for (var t = _transform; t != null; t = t.parent) if (t.gameObject.prefab) return true; return false; } }
         internal bool Live { get { return !destroyed && !dying && !IsTemplate && activeInHierarchy; } }
         public bool CompareTag(string t) { return tag == t; }
@@ -118,7 +116,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type) { foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c; return null; }
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
         public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
@@ -141,13 +138,6 @@ namespace UnityEngine
                 if (t.gameObject.activeInHierarchy) { var c = t.gameObject.GetComponent(type); if (c != null) return c; }
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var t = _transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
 
         // Self, then descendants depth-first; inactive objects (and what is under them) skipped unless asked.
         internal IEnumerable<GameObject> Descend(bool includeInactive)
@@ -166,21 +156,7 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, object value) { Messages.Send(this, methodName, value, value != null, SendMessageOptions.RequireReceiver, true); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { Messages.Send(this, methodName, null, false, options, true); }
         public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { Messages.Send(this, methodName, value, value != null, options, true); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (var t = _transform; t != null; t = t.parent) Messages.Send(t.gameObject, methodName, value, value != null, SendMessageOptions.DontRequireReceiver, false);
-        }
 
-        public static GameObject Find(string name)
-        {
-            return EngineHost.SceneObjects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineHost.SceneObjects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-        }
     }
 
     public class Component : Object
@@ -194,7 +170,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public Component GetComponent(Type type) { return go.GetComponent(type); }
-        public Component GetComponent(string type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public Component[] GetComponents(Type type) { return go.GetComponents(type); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(false); }
@@ -206,7 +181,6 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return go.GetComponentsInChildren(type, includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
         public Component GetComponentInParent(Type type) { return go.GetComponentInParent(type); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
 
         public void SendMessage(string methodName) { go.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
@@ -216,7 +190,6 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, object value) { go.BroadcastMessage(methodName, value); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { go.BroadcastMessage(methodName, options); }
         public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { go.BroadcastMessage(methodName, value, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessageUpwards(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -228,43 +201,17 @@ namespace UnityEngine
             get { return m_Enabled; }
             set { if (m_Enabled == value) return; m_Enabled = value; if (go != null) Engine.SyncOne(go, this); }
         }
-        public bool isActiveAndEnabled { get { return m_Enabled && go != null && go.Live; } }
     }
 
     public class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Messages.Find(GetType(), methodName, value, value != null);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-            var c = StartCoroutine(routine);
-            if (c != null) c.methodName = methodName;
-            return c;
-        }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.ToArray()) if (c.routine == routine) c.Stop(); }
-        public void StopCoroutine(string methodName) { foreach (var c in coroutines.ToArray()) if (c.methodName == methodName) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
 
-        public void Invoke(string methodName, float time) { StartCoroutine(Delayed(methodName, time, -1)); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { StartCoroutine(Delayed(methodName, time, repeatRate)); }
-        public void CancelInvoke() { foreach (var c in coroutines.ToArray()) if (c.invoke != null) c.Stop(); }
-        public void CancelInvoke(string methodName) { foreach (var c in coroutines.ToArray()) if (c.invoke == methodName) c.Stop(); }
-        public bool IsInvoking(string methodName) { return coroutines.Any(c => c.invoke == methodName); }
-        IEnumerator Delayed(string methodName, float time, float repeat)
-        {
-            coroutines[coroutines.Count - 1].invoke = methodName;
-            yield return new WaitForSeconds(time);
-            do { Messages.Invoke(this, methodName); if (repeat >= 0) yield return new WaitForSeconds(repeat); } while (repeat >= 0);
-        }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object
@@ -276,11 +223,6 @@ namespace UnityEngine
             Messages.Invoke(o, "Awake");
             Messages.Invoke(o, "OnEnable");
             return o;
-        }
-        public static ScriptableObject CreateInstance(string className)
-        {
-            var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(t => t != null);
-            return type == null ? null : CreateInstance(type);
         }
     }
 
@@ -304,13 +246,17 @@ namespace UnityEngine
         }
 
         // With a value: a one-parameter overload that takes it, else a parameterless one. Without: parameterless, else one parameter.
+        static readonly Dictionary<(Type, string), MethodInfo> _plain = new Dictionary<(Type, string), MethodInfo>();
+
         internal static MethodInfo Find(Type type, string name, object value, bool hasValue)
         {
+            MethodInfo plain;
+            if (!hasValue && _plain.TryGetValue((type, name), out plain)) return plain;
             var ms = Named(type, name);
             if (hasValue)
                 return ms.FirstOrDefault(m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsInstanceOfType(value))
                     ?? ms.FirstOrDefault(m => m.GetParameters().Length == 0);
-            return ms.FirstOrDefault(m => m.GetParameters().Length == 0) ?? ms.FirstOrDefault();
+            return _plain[(type, name)] = ms.FirstOrDefault(m => m.GetParameters().Length == 0) ?? ms.FirstOrDefault();
         }
 
         static object[] Args(MethodInfo m, object value)
@@ -326,7 +272,11 @@ namespace UnityEngine
         {
             var m = Find(target.GetType(), name, value, hasValue);
             if (m == null) return false;
-            try { m.Invoke(target, Args(m, value)); }
+            try
+            {
+                var routine = m.Invoke(target, Args(m, value)) as IEnumerator;
+                if (routine != null && target is MonoBehaviour mb) mb.StartCoroutine(routine);
+            }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e, target); }
             catch (Exception e) { Debug.LogException(e, target); }
             return true;

@@ -12,7 +12,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.GetComponent<Rigidbody>() : null; } }
     }
 
     public class Collider : Component
@@ -21,7 +20,6 @@ namespace UnityEngine
         [SerializeField] bool m_IsTrigger;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         internal virtual bool Hit(Ray ray, out float distance) { distance = 0; return false; }
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -63,79 +61,14 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        [SerializeField] Vector3 m_Center;
-        [SerializeField] float m_Radius = 0.5f;
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public float radius { get { return m_Radius; } set { m_Radius = value; } }
-        internal override bool Hit(Ray ray, out float distance)
-        {
-            var s = transform.lossyScale;
-            var r = m_Radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-            var l = transform.TransformPoint(m_Center) - ray.origin;
-            var tca = Vector3.Dot(l, ray.direction);
-            var d2 = l.sqrMagnitude - tca * tca;
-            distance = 0;
-            if (d2 > r * r) return false;
-            var thc = (float)Math.Sqrt(r * r - d2);
-            distance = tca - thc >= 0 ? tca - thc : tca + thc;
-            return distance >= 0;
-        }
-    }
-
-    public class Rigidbody : Component
-    {
-        public Vector3 velocity { get; set; }
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
-    }
-
-    public static class Physics
-    {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
-        {
-            hitInfo = new RaycastHit();
-            var best = float.PositiveInfinity;
-            foreach (var go in EngineHost.SceneObjects)
-                foreach (var c in go.GetComponents<Collider>())
-                {
-                    RaycastHit h;
-                    if (c.Raycast(ray, out h, maxDistance) && h.distance < best) { best = h.distance; hitInfo = h; }
-                }
-            return best < float.PositiveInfinity;
-        }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity) { RaycastHit h; return Raycast(ray, out h, maxDistance); }
-    }
-
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    public enum ForceMode2D { Force, Impulse }
-
     public class Rigidbody2D : Component
     {
         [SerializeField] Vector2 m_Velocity;
         [SerializeField] float m_AngularVelocity;
         [SerializeField] bool m_IsKinematic;
-        [SerializeField] float m_GravityScale = 1;
-        [SerializeField] float m_Mass = 1;
-        [SerializeField] bool m_Simulated = true;
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
         public float angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
-        public RigidbodyType2D bodyType { get { return m_IsKinematic ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } set { m_IsKinematic = value != RigidbodyType2D.Dynamic; } }
-        public float gravityScale { get { return m_GravityScale; } set { m_GravityScale = value; } }
-        public float mass { get { return m_Mass; } set { m_Mass = value; } }
-        public bool simulated { get { return m_Simulated; } set { m_Simulated = value; } }
-        public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
-        public float rotation { get { return transform.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0, 0, value); } }
-        public void MovePosition(Vector2 p) { position = p; }
-        public void MoveRotation(float angle) { rotation = angle; }
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-        {
-            if (!m_IsKinematic) m_Velocity += mode == ForceMode2D.Impulse ? force / m_Mass : force / m_Mass * Time.fixedDeltaTime;
-        }
-        public void Sleep() { }
-        public void WakeUp() { }
     }
 
     public class Collision2D
@@ -143,10 +76,8 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
-        public Rigidbody2D otherRigidbody { get { return otherCollider.attachedRigidbody; } }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
-        public Vector2 relativeVelocity { get; internal set; }
     }
 
     public class Collider2D : Behaviour
@@ -158,57 +89,83 @@ namespace UnityEngine
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
         internal Vector2 Center { get { var s = transform.lossyScale; return (Vector2)transform.position + new Vector2(m_Offset.x * s.x, m_Offset.y * s.y); } }
         internal Vector2 Scale { get { var s = transform.lossyScale; return new Vector2(Math.Abs(s.x), Math.Abs(s.y)); } }
-        public bool OverlapPoint(Vector2 p) { return Physics2D.Overlap(this, p); }
-        public bool IsTouching(Collider2D other) { return Physics2D.Overlap(this, other); }
     }
 
     public class CircleCollider2D : Collider2D
     {
         [SerializeField] float m_Radius = 0.5f;
         public float radius { get { return m_Radius; } set { m_Radius = value; } }
-        internal float WorldRadius { get { var s = Scale; return m_Radius * Math.Max(s.x, s.y); } }
     }
 
     public class BoxCollider2D : Collider2D
     {
         [SerializeField] Vector2 m_Size = Vector2.one;
         public Vector2 size { get { return m_Size; } set { m_Size = value; } }
-        internal Vector2 Half { get { return Vector2.Scale(m_Size, Scale) / 2; } }
     }
 
     public static class Physics2D
     {
         static readonly HashSet<(Collider2D, Collider2D)> _touching = new HashSet<(Collider2D, Collider2D)>();
-        public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
 
         static Physics2D() { EngineHost.Resetting += () => _touching.Clear(); }
+
+        // A collider's world shape, worked out once per step.
+        struct Body
+        {
+            public Collider2D c; public Rigidbody2D rb; public Vector2 center, half; public float radius; public bool circle;
+            public Body(Collider2D c)
+            {
+                this.c = c;
+                rb = c.attachedRigidbody;
+                center = c.Center;
+                var s = c.Scale;
+                circle = c is CircleCollider2D;
+                radius = circle ? ((CircleCollider2D)c).radius * Math.Max(s.x, s.y) : 0;
+                half = circle ? new Vector2(radius, radius) : Vector2.Scale(((BoxCollider2D)c).size, s) / 2;
+            }
+        }
+
+        static bool Overlap(Body a, Body b)
+        {
+            Vector2 d = a.center - b.center;
+            if (Math.Abs(d.x) > a.half.x + b.half.x || Math.Abs(d.y) > a.half.y + b.half.y) return false;
+            if (a.circle && b.circle) { var r = a.radius + b.radius; return d.sqrMagnitude <= r * r; }
+            if (!a.circle && !b.circle) return true;
+            var circle = a.circle ? a : b; var box = a.circle ? b : a;
+            var near = new Vector2(Mathf.Clamp(circle.center.x, box.center.x - box.half.x, box.center.x + box.half.x),
+                Mathf.Clamp(circle.center.y, box.center.y - box.half.y, box.center.y + box.half.y));
+            return (circle.center - near).sqrMagnitude <= circle.radius * circle.radius;
+        }
+
+        static List<Body> Bodies()
+        {
+            return EngineHost.SceneObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider2D>())
+                .Where(c => c.enabled).Select(c => new Body(c)).ToList();
+        }
 
         // Moves the bodies, then tells the objects whose colliders started (or stopped) overlapping.
         internal static void Step()
         {
             var dt = Time.fixedDeltaTime * Time.timeScale;
-            var objects = EngineHost.SceneObjects.Where(g => g.activeInHierarchy).ToList();
-            foreach (var go in objects)
+            foreach (var go in EngineHost.SceneObjects)
             {
                 var rb = go.GetComponent<Rigidbody2D>();
-                if (rb == null || !rb.simulated) continue;
+                if (rb == null || !go.activeInHierarchy) continue;
                 go.transform.position += (Vector3)(rb.velocity * dt);
                 if (rb.angularVelocity != 0) go.transform.Rotate(0, 0, rb.angularVelocity * dt);
             }
-            var colliders = objects.SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
+            var bodies = Bodies().OrderBy(b => b.center.x - b.half.x).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
-            for (var i = 0; i < colliders.Count; i++)
-                for (var j = i + 1; j < colliders.Count; j++)
+            for (var i = 0; i < bodies.Count; i++)
+                for (var j = i + 1; j < bodies.Count && bodies[j].center.x - bodies[j].half.x <= bodies[i].center.x + bodies[i].half.x; j++)
                 {
-                    Collider2D a = colliders[i], b = colliders[j];
-                    if (a.gameObject == b.gameObject) continue;
-                    var ra = a.attachedRigidbody;
-                    if (ra != null && ra == b.attachedRigidbody) continue;
-                    if (Overlap(a, b)) now.Add((a, b));
+                    Body a = bodies[i], b = bodies[j];
+                    if (a.c.gameObject == b.c.gameObject || (a.rb != null && a.rb == b.rb)) continue;
+                    if (Overlap(a, b)) now.Add(a.c.GetInstanceID() < b.c.GetInstanceID() ? (a.c, b.c) : (b.c, a.c));
                 }
-            foreach (var pair in now.ToArray())
+            foreach (var pair in now)
                 if (!_touching.Contains(pair)) Tell(pair.Item1, pair.Item2, "Enter");
-            foreach (var pair in _touching.ToArray())
+            foreach (var pair in _touching)
                 if (!now.Contains(pair) && pair.Item1 && pair.Item2) Tell(pair.Item1, pair.Item2, "Exit");
             _touching.Clear();
             _touching.UnionWith(now);
@@ -227,51 +184,12 @@ namespace UnityEngine
             object arg = other;
             if (!trigger)
             {
-                var rs = self.attachedRigidbody; var ro = other.attachedRigidbody;
-                arg = new Collision2D
-                {
-                    collider = other, otherCollider = self,
-                    relativeVelocity = (ro != null ? ro.velocity : Vector2.zero) - (rs != null ? rs.velocity : Vector2.zero)
-                };
+                arg = new Collision2D { collider = other, otherCollider = self };
             }
             var message = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
             foreach (var c in self.gameObject.components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed) Messages.Invoke(mb, message, arg, true);
         }
 
-        internal static bool Overlap(Collider2D c, Vector2 p)
-        {
-            var d = p - c.Center;
-            if (c is CircleCollider2D circle) return d.sqrMagnitude <= circle.WorldRadius * circle.WorldRadius;
-            var h = ((BoxCollider2D)c).Half;
-            return Math.Abs(d.x) <= h.x && Math.Abs(d.y) <= h.y;
-        }
-
-        internal static bool Overlap(Collider2D a, Collider2D b)
-        {
-            Vector2 ca = a.Center, cb = b.Center;
-            var ka = a as CircleCollider2D; var kb = b as CircleCollider2D;
-            if (ka != null && kb != null)
-            {
-                var r = ka.WorldRadius + kb.WorldRadius;
-                return (ca - cb).sqrMagnitude <= r * r;
-            }
-            if (ka == null && kb == null)
-            {
-                Vector2 ha = ((BoxCollider2D)a).Half, hb = ((BoxCollider2D)b).Half;
-                return Math.Abs(ca.x - cb.x) <= ha.x + hb.x && Math.Abs(ca.y - cb.y) <= ha.y + hb.y;
-            }
-            var circle = ka ?? kb;
-            var box = (BoxCollider2D)(ka == null ? a : b);
-            Vector2 bc = box.Center, half = box.Half, cc = circle.Center;
-            var nearest = new Vector2(Mathf.Clamp(cc.x, bc.x - half.x, bc.x + half.x), Mathf.Clamp(cc.y, bc.y - half.y, bc.y + half.y));
-            return (cc - nearest).sqrMagnitude <= circle.WorldRadius * circle.WorldRadius;
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point)
-        {
-            return EngineHost.SceneObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider2D>())
-                .FirstOrDefault(c => c.enabled && Overlap(c, point));
-        }
     }
 }

@@ -15,13 +15,9 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1;
-        public static float fixedTime { get { return time; } }
         public static float fixedDeltaTime { get { return _fixed > 0 ? _fixed : 1f / Application.targetFrameRate; } set { _fixed = value; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
         internal static void Reset()
         {
@@ -47,7 +43,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
         public int tapCount { get; set; }
@@ -57,11 +52,6 @@ namespace UnityEngine
     public class Gyroscope
     {
         public bool enabled { get; set; }
-        public Quaternion attitude { get; set; } = Quaternion.identity;
-        public Vector3 gravity { get; set; }
-        public Vector3 rotationRate { get; set; }
-        public Vector3 userAcceleration { get; set; }
-        public float updateInterval { get; set; }
     }
 
     public static class Input
@@ -74,21 +64,12 @@ namespace UnityEngine
         public static Gyroscope gyro { get; private set; } = new Gyroscope();
         public static Vector3 acceleration { get { return EngineHost.Acceleration; } }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool anyKey { get { return _held.Count > 0; } }
-        public static bool anyKeyDown { get { return _held.Count > 0; } }
         public static int touchCount { get { return _touches.Length; } }
         public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
         public static Touch GetTouch(int index) { return _touches[index]; }
         public static bool GetKey(KeyCode key) { return _held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return _held.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static float GetAxis(string axisName) { return 0; }
-        public static bool GetButton(string buttonName) { return false; }
-        public static bool GetButtonDown(string buttonName) { return false; }
 
         // A pressed key is down (and held) for the next frame, up the frame after.
         internal static void Advance()
@@ -127,19 +108,9 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static string persistentDataPath { get; internal set; } = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") ?? Path.GetFullPath(".data");
-        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static bool isPlaying { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static NetworkReachability internetReachability { get { return reachability; } }
-        public static string version { get { return "1.0"; } }
-        public static string unityVersion { get { return "5.6.0f3"; } }
-        public static string productName { get; set; } = "Game";
-        public static string identifier { get; set; } = "com.example.game";
-        public static string bundleIdentifier { get { return identifier; } }
 
         public static void Quit()
         {
@@ -149,7 +120,6 @@ namespace UnityEngine
             EngineHost.QuitRequested = true;
         }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
-        public static void CaptureScreenshot(string filename) { Debug.Log("Application.CaptureScreenshot " + filename); }
     }
 
     // Kept in playerprefs.json in the data folder: loaded on first use, written by Save (and Application.Quit).
@@ -203,7 +173,6 @@ namespace UnityEngine
     {
         static readonly object _lock = new object();
         public static event Action<LogType, string> Logged;
-        public static bool isDebugBuild { get { return true; } }
 
         static void Write(LogType type, string message)
         {
@@ -231,28 +200,18 @@ namespace UnityEngine
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Text(message)); }
         public static void Assert(bool condition, object message, Object context) { Assert(condition, message); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0) { }
-        public static void Break() { }
     }
 
     public static class SystemInfo
     {
         public static bool supportsGyroscope { get { return false; } }
-        public static bool supportsAccelerometer { get { return true; } }
-        public static bool supportsVibration { get { return true; } }
         public static string deviceUniqueIdentifier { get { return "0123456789abcdef"; } }
-        public static string deviceModel { get { return "Stand-in Device"; } }
-        public static string deviceName { get { return "stand-in"; } }
-        public static string operatingSystem { get { return "Android OS 7.0 / API-24"; } }
-        public static int systemMemorySize { get { return 2048; } }
     }
 
     public static class Handheld
     {
         public static void StartActivityIndicator() { Debug.Log("Handheld.StartActivityIndicator"); }
         public static void StopActivityIndicator() { Debug.Log("Handheld.StopActivityIndicator"); }
-        public static void Vibrate() { Debug.Log("Handheld.Vibrate"); }
     }
 
     // The Android bridge: each call is logged; nothing answers.

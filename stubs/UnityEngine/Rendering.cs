@@ -8,17 +8,11 @@ using System.Text;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public static class Screen
     {
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
-        public static float dpi { get; set; } = 320;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
     }
 
     public class Camera : Behaviour
@@ -27,23 +21,16 @@ namespace UnityEngine
         [SerializeField] float m_OrthographicSize = 5;
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-        public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
-        public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
-        public CameraClearFlags clearFlags = CameraClearFlags.SolidColor;
-        public Rect rect = new Rect(0, 0, 1, 1);
         public float aspect { get { return pixelWidth / (float)pixelHeight; } }
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
-        public Rect pixelRect { get { return new Rect(0, 0, pixelWidth, pixelHeight); } }
+        public float nearClipPlane = 0.3f;
 
         public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
-        public static Camera current { get { return main; } }
         public static Camera[] allCameras
         {
             get { return EngineHost.SceneObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).ToArray(); }
         }
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         // Orthographic view centred on the camera; z is the distance along the camera's forward axis.
         public Vector3 ViewportToWorldPoint(Vector3 v)
@@ -62,8 +49,6 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
         public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.forward); }
-        public Ray ViewportPointToRay(Vector3 v) { return ScreenPointToRay(ViewportToScreenPoint(v)); }
-        public void Render() { }
     }
 
     public class Shader : Object
@@ -90,13 +75,10 @@ namespace UnityEngine
         public void SetInt(string n, int v) { SetFloat(n, v); }
         public Color GetColor(string n) { return Get(n, new Color(0, 0, 0, 0)); }
         public void SetColor(string n, Color v) { _values[n] = v; }
-        public Vector4 GetVector(string n) { return Get(n, Vector4.zero); }
-        public void SetVector(string n, Vector4 v) { _values[n] = v; }
         public Texture GetTexture(string n) { return Get<Texture>(n, null); }
         public void SetTexture(string n, Texture v) { _values[n] = v; }
         public Color color { get { return Get("_Color", Color.white); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public int renderQueue { get; set; } = 2000;
     }
 
     public class Renderer : Component
@@ -107,7 +89,6 @@ namespace UnityEngine
         [SerializeField] string m_SortingLayerName = "Default";
         Material _instance;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
         public Material sharedMaterial { get { return _instance ?? m_Material; } set { m_Material = value; _instance = null; } }
@@ -124,8 +105,6 @@ namespace UnityEngine
             }
             set { m_Material = value; _instance = null; }
         }
-        public Material[] materials { get { return new[] { material }; } set { material = value.FirstOrDefault(); } }
-        public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } set { sharedMaterial = value.FirstOrDefault(); } }
     }
 
     public class SpriteRenderer : Renderer
@@ -138,8 +117,6 @@ namespace UnityEngine
         public bool flipX { get { return m_FlipX; } set { m_FlipX = value; } }
         public bool flipY { get { return m_FlipY; } set { m_FlipY = value; } }
     }
-
-    public class MeshRenderer : Renderer { }
 
     public class Texture : Object
     {
@@ -165,17 +142,12 @@ namespace UnityEngine
             _png = (byte[])data.Clone();
             return true;
         }
-        public bool LoadImage(byte[] data, bool markNonReadable) { return LoadImage(data); }
         static int BigEndian(byte[] d, int i) { return (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3]; }
 
         public byte[] EncodeToPNG() { return _png != null ? (byte[])_png.Clone() : Png.Blank(w, h); }
         public void ReadPixels(Rect source, int destX, int destY) { }
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
         public void SetPixel(int x, int y, Color color) { }
-        public Color GetPixel(int x, int y) { return Color.clear; }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public bool Resize(int width, int height) { w = width; h = height; _png = null; return true; }
     }
 
     // A valid PNG of the given size, every pixel transparent.
@@ -229,26 +201,20 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect { get { return rect; } }
         public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
-        public Vector4 border { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100); }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture != null ? texture.name : "" };
         }
     }
 
     public struct AnimatorStateInfo
     {
         public int fullPathHash { get; internal set; }
-        public int shortNameHash { get { return fullPathHash; } }
-        public int nameHash { get { return fullPathHash; } }
         public float length { get; internal set; }
         public float normalizedTime { get; internal set; }
         public float speed { get; internal set; }
-        public bool loop { get; internal set; }
         public bool IsName(string name) { return Animator.StringToHash(name) == fullPathHash; }
     }
 
@@ -262,7 +228,6 @@ namespace UnityEngine
         int? _state;
         float _enteredAt;
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
-        public bool applyRootMotion { get; set; }
         public static int StringToHash(string name)
         {
             unchecked { var h = 17; foreach (var ch in name ?? "") h = h * 31 + ch; return h; }
@@ -270,16 +235,10 @@ namespace UnityEngine
         int State { get { return _state ?? StringToHash(defaultState); } }
         public void Play(string stateName, int layer = -1, float normalizedTime = 0) { Play(StringToHash(stateName), layer, normalizedTime); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0) { _state = stateNameHash; _enteredAt = Time.time; }
-        public void CrossFade(string stateName, float duration) { Play(stateName); }
         public void SetTrigger(string name) { _triggers.Add(name); }
         public void ResetTrigger(string name) { _triggers.Remove(name); }
-        public bool IsTriggerSet(string name) { return _triggers.Contains(name); }
         public void SetBool(string name, bool v) { _params[name] = v; }
         public bool GetBool(string name) { object v; return _params.TryGetValue(name, out v) && v is bool b && b; }
-        public void SetFloat(string name, float v) { _params[name] = v; }
-        public float GetFloat(string name) { object v; return _params.TryGetValue(name, out v) && v is float f ? f : 0; }
-        public void SetInteger(string name, int v) { _params[name] = v; }
-        public int GetInteger(string name) { object v; return _params.TryGetValue(name, out v) && v is int i ? i : 0; }
         public bool IsInTransition(int layerIndex) { return false; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -294,16 +253,10 @@ namespace UnityEngine
         bool? _playing;
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
         public bool isPlaying { get { return (_playing ?? m_PlayOnAwake) && gameObject.activeInHierarchy; } }
-        public bool isStopped { get { return !isPlaying; } }
-        public bool isPaused { get { return false; } }
-        public int particleCount { get { return isPlaying ? 1 : 0; } }
         public void Play() { Play(true); }
         public void Play(bool withChildren) { _playing = true; if (withChildren) Children(p => p.Play(false)); }
         public void Stop() { Stop(true); }
         public void Stop(bool withChildren) { _playing = false; if (withChildren) Children(p => p.Stop(false)); }
-        public void Pause(bool withChildren = true) { Stop(withChildren); }
-        public void Clear(bool withChildren = true) { }
-        public void Emit(int count) { }
         void Children(Action<ParticleSystem> a) { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) if (p != this) a(p); }
     }
 
@@ -311,10 +264,6 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 
     // file: URLs are read from disk; every other URL (and a missing file) fails with error set.
@@ -339,15 +288,10 @@ namespace UnityEngine
         }
         public string url { get; private set; }
         public bool isDone { get { return true; } }
-        public float progress { get { return 1; } }
         public string error { get; private set; }
         public byte[] bytes { get; private set; }
         public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture { get { return _texture ?? (error == null ? new Texture2D(8, 8) : null); } }
-        public Dictionary<string, string> responseHeaders { get { return new Dictionary<string, string>(); } }
-        public void LoadImageIntoTexture(Texture2D tex) { if (bytes != null) tex.LoadImage(bytes); }
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
         public void Dispose() { }
     }
 }

@@ -85,6 +85,11 @@ namespace Assets.BrateVex.Scripts.Social
 				yield break;
 			}
 
+			// Another account than the one the data was kept for (a log-out keeps it): the old
+			// email, gender and picture must not pass into the new account's profile and save.
+			if (!string.IsNullOrEmpty(playerData.FacebookID) && playerData.FacebookID != accessToken.UserId)
+				playerData.ClearFacebookData();
+
 			playerData.SetParseRelatedData(parseLoginTask.Result);
 
 			var profileAnswered = false;
@@ -102,10 +107,13 @@ namespace Assets.BrateVex.Scripts.Social
 
 			Game.Instance.StartCoroutine(playerData.LoadPictureCoRoutine(ParseController.SocialPlatform.Facebook));
 
+			// The loading screen goes first: its collider would cover the conflict window that the
+			// online save may open, and the player could not choose.
+			PanelController.Instance.LoadingController.SetLoadingState(false);
+
 			// The online save may open the conflict window and wait for the player's choice.
 			yield return StartCoroutine(playerData.UpdateSocialNetworkPlayerDataFromParse());
 
-			PanelController.Instance.LoadingController.SetLoadingState(false);
 			BroadcastLoginStatus();
 
 			if (callback != null) callback(true);

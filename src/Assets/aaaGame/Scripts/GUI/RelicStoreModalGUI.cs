@@ -60,11 +60,12 @@ namespace Assets.aaaGame.Scripts.GUI
 
 		protected override IEnumerator ResolveModalWindowTasks () {
 
-			// While a purchase is still running, this closing is flagged to be ignored; the banner
-			// stack is decreased either way.
+			// While a purchase is still running, this closing is flagged to be ignored; the store
+			// stays open, so its banner stays up too.
 			if (SingletonMonoBehaviour<BillingController>.Instance.PowerupPurchaseInProgress) {
 
 				IgnoreCurrentWindowResolution = true;
+				yield break;
 			}
 			
 			SingletonMonoBehaviour<AdMobController>.Instance.DecreaseTopBannerStack();			

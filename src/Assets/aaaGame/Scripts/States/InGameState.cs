@@ -187,11 +187,13 @@ namespace Assets.aaaGame.Scripts.States
                 var lastSpawnTime = Time.time;
                 SpawnEnemyGroup();
                 var cooldown = configuration.BaseEnemySpawnCooldown - Game.Instance.GetCurrentEnemySpawnDecrease(_spawnedEnemies);
-                // Checked every frame, so the shorter cooldown applies as soon as no enemy is alive.
-                while (Time.time < lastSpawnTime + (_enemiesAlive > 0 ? cooldown : configuration.NoEnemySpawnCooldown))
+                // Checked every frame, so the shorter cooldown applies as soon as no enemy is alive;
+                // at least one frame passes, as the cooldown reaches zero with enough spawns.
+                do
                 {
                     yield return null;
                 }
+                while (Time.time < lastSpawnTime + (_enemiesAlive > 0 ? cooldown : configuration.NoEnemySpawnCooldown));
             }
         }
 
