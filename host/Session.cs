@@ -49,7 +49,7 @@ namespace Host
                     Frames((int)Number(numbers, 0));
                     break;
                 case "click":
-                    if (!Click(argument)) Console.WriteLine("No active object named " + argument);
+                    if (!Click(argument)) Console.WriteLine("No clickable object named " + argument);
                     break;
                 case "swipe":
                     Swipe(new Vector2(Number(numbers, 0), Number(numbers, 1)), new Vector2(Number(numbers, 2), Number(numbers, 3)));
@@ -102,8 +102,11 @@ namespace Host
             return null;
         }
 
+        /// <summary>NGUI sends clicks only to objects whose collider, if they have one, is on.</summary>
         private static bool IsClickable(GameObject go)
         {
+            var collider = go.GetComponent<Collider>();
+            if (collider != null && !collider.enabled) return false;
             var listener = go.GetComponent<GUIEventListener>();
             return go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null
                    || (listener != null && !string.IsNullOrEmpty(listener.OnClickMethodName));
@@ -113,9 +116,8 @@ namespace Host
         public bool Click(string name)
         {
             var target = EngineHost.SceneObjects
-                .Where(go => go.activeInHierarchy && CleanName(go) == name)
-                .OrderByDescending(go => IsClickable(go))
-                .ThenByDescending(go => OwningPanel(go) != null ? OwningPanel(go).depth : int.MinValue)
+                .Where(go => go.activeInHierarchy && CleanName(go) == name && IsClickable(go))
+                .OrderByDescending(go => OwningPanel(go) != null ? OwningPanel(go).depth : int.MinValue)
                 .FirstOrDefault();
             if (target == null) return false;
             try
@@ -182,8 +184,8 @@ namespace Host
             var button = go.GetComponent<UIButton>();
             if (toggle != null)
                 lines.Add(string.Format("toggle {0} [{1}]", CleanName(go), toggle.value ? "on" : "off"));
-            else if (IsClickable(go))
-                lines.Add(string.Format("button {0}{1}", CleanName(go), button != null && !button.isEnabled ? " (disabled)" : string.Empty));
+            else if (IsClickable(go) || button != null)
+                lines.Add(string.Format("button {0}{1}", CleanName(go), IsClickable(go) ? string.Empty : " (disabled)"));
             for (var i = 0; i < transform.childCount; i++)
             {
                 var child = transform.GetChild(i);

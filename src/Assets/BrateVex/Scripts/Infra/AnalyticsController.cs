@@ -155,6 +155,8 @@ namespace Assets.BrateVex.Scripts.Infra
                 {"itemCategory", itemCategory},
                 {"itemID", itemId}
             });
+
+            _cacheAnalyticsParametersDict.Clear();
         }
 
         public void TrackPurchaseStart(BaseProduct baseProduct)

@@ -224,8 +224,8 @@ namespace Assets.aaaGame.Scripts.States
                 enemy.BaseEnemySpawnGroup = group;
                 enemy.CoinDropChanceOverride = group.CoinDropChanceOverride;
                 enemy.PowerupDropChanceOverride = group.PowerupDropChanceOverride;
-                // Not targetting the character, it walks through it to the mirrored point and unspawns there.
-                enemy.SetTargetPosition(group.TargetPope ? characterPosition : characterPosition * 2 - position, group.TargetPope);
+                // Not targetting the character, it walks past it to a spawn point three places on and unspawns there.
+                enemy.SetTargetPosition(group.TargetPope ? characterPosition : SpawnPoints[(i + 3) % SpawnPoints.Length].position, group.TargetPope);
                 _spawnedEnemies++;
                 _enemiesAlive++;
                 TrackSpawned(enemy.gameObject);
