@@ -446,12 +446,12 @@ namespace Host
                 powerup.PowerupHitParticle = powerupParticle;
             }
 
-            // Spawn points on a circle around the character.
+            // Spawn points around the character, inside the camera's view (5 high, 2.81 wide each side).
             return Enumerable.Range(0, 8).Select(i =>
             {
                 var angle = i * Mathf.PI / 4;
                 var point = Go("SpawnPoint" + i, spawnPoints.transform);
-                point.transform.position = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0) * 4.5f;
+                point.transform.position = new Vector3(Mathf.Cos(angle) * 2.5f, Mathf.Sin(angle) * 4.5f, 0);
                 return point.transform;
             }).ToArray();
         }

@@ -36,18 +36,10 @@ namespace Parse
             File.WriteAllText(FilePath, new JObject { ["users"] = users }.ToString());
         }
 
+        /// <summary>Values as the server gives them back: the same plain types as Facebook's Json.</summary>
         internal static object Plain(JToken token)
         {
-            switch (token.Type)
-            {
-                case JTokenType.Object: return ((JObject)token).Properties().ToDictionary(p => p.Name, p => Plain(p.Value));
-                case JTokenType.Array: return token.Select(Plain).ToList();
-                case JTokenType.Integer: return (long)token;
-                case JTokenType.Float: return (double)token;
-                case JTokenType.Boolean: return (bool)token;
-                case JTokenType.Null: case JTokenType.Undefined: return null;
-                default: return (string)token;
-            }
+            return Facebook.MiniJSON.Json.ToPlain(token);
         }
 
         internal static object RoundTrip(object value) { return Plain(Read(JsonConvert.SerializeObject(value))); }
