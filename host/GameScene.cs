@@ -326,9 +326,7 @@ namespace Host
             var modal = Modal<RelicStoreModalGUI>("RelicStore", out t);
             modal.PowerupGrid = Add<UIGrid>(Go("PowerupGrid", t));
             var item = Add<PowerupGUIItem>(Go("PowerupItem", modal.PowerupGrid.transform, false));
-            Add<BoxCollider>(item.gameObject);
-            item.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(item, "powerup_ButtonClick"));
-            Add<CustomUIPlaySound>(item.gameObject);
+            Clickable(item.gameObject, item, "powerup_ButtonClick");
             item.BackgroundTexture = Add<UI2DSprite>(item.gameObject);
             item.PowerupIconTexture = Texture(item.transform, "PowerupIconTexture");
             item.ProductLabel = Label(item.transform, "ProductLabel");
@@ -393,9 +391,7 @@ namespace Host
             var modal = Modal<CoinStoreModalGUI>("CoinStore", out t);
             modal.CoinPackageGrid = Add<UIGrid>(Go("CoinPackageGrid", t));
             var item = Add<CoinPackageGUIItem>(Go("CoinPackageItem", modal.CoinPackageGrid.transform, false));
-            Add<BoxCollider>(item.gameObject);
-            item.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(item, "coinPackage_ButtonClick"));
-            Add<CustomUIPlaySound>(item.gameObject);
+            Clickable(item.gameObject, item, "coinPackage_ButtonClick");
             item.ProductLabel = Label(item.transform, "ProductLabel");
             item.ProductDescriptionLabel = Label(item.transform, "ProductDescriptionLabel");
             item.CostLabel = Label(item.transform, "CostLabel");

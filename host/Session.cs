@@ -102,6 +102,12 @@ namespace Host
             return null;
         }
 
+        private static int PanelDepth(GameObject go)
+        {
+            var panel = OwningPanel(go);
+            return panel != null ? panel.depth : int.MinValue;
+        }
+
         /// <summary>NGUI sends clicks only to objects whose collider, if they have one, is on.</summary>
         private static bool IsClickable(GameObject go)
         {
@@ -117,7 +123,7 @@ namespace Host
         {
             var target = EngineHost.SceneObjects
                 .Where(go => go.activeInHierarchy && CleanName(go) == name && IsClickable(go))
-                .OrderByDescending(go => OwningPanel(go) != null ? OwningPanel(go).depth : int.MinValue)
+                .OrderByDescending(go => PanelDepth(go))
                 .FirstOrDefault();
             if (target == null) return false;
             try
