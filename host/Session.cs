@@ -184,8 +184,9 @@ namespace Host
             var go = transform.gameObject;
             if (!go.activeInHierarchy) return;
             var label = go.GetComponent<UILabel>();
+            var tween = go.GetComponent<TweenColor>();
             if (label != null && label.enabled && !string.IsNullOrEmpty(label.text))
-                lines.Add(string.Format("label {0}: {1}", CleanName(go), label.text));
+                lines.Add(string.Format("label {0}: {1}{2}", CleanName(go), label.text, tween != null && tween.enabled ? " (blinking)" : string.Empty));
             var toggle = go.GetComponent<UIToggle>();
             var button = go.GetComponent<UIButton>();
             if (toggle != null)

@@ -4,7 +4,7 @@ using System;
 using UnityEngine;
 
 public enum AdMobBanner { Phone_320x50, Tablet_300x250, Tablet_468x60, Tablet_728x90, SmartBanner }
-public enum AdMobLocation { TopLeft, TopCenter, TopRight, Centered, BottomLeft, BottomCenter, BottomRight }
+public enum AdMobLocation { TopLeft, TopCenter }
 
 public static class AdMob
 {
@@ -12,7 +12,7 @@ public static class AdMob
     {
         EngineHost.Resetting += () =>
         {
-            bannerShown = false; interstitialReady = false; interstitialsShown = 0; childDirected = false;
+            bannerShown = false; interstitialReady = false; interstitialsShown = 0;
             interstitialReceivedAdEvent = null;
         };
     }
@@ -21,14 +21,12 @@ public static class AdMob
 
     /// <summary>Readable state for the host and tests.</summary>
     public static bool bannerShown { get; private set; }
-    public static AdMobLocation bannerLocation { get; private set; }
     public static bool interstitialReady { get; private set; }
     public static int interstitialsShown { get; private set; }
-    public static bool childDirected { get; private set; }
 
     public static void createBanner(string iosUnitId, string androidUnitId, AdMobBanner type, AdMobLocation location)
     {
-        bannerShown = true; bannerLocation = location;
+        bannerShown = true;
         Debug.Log(string.Format("[AdMob] createBanner {0} {1} at {2}", androidUnitId, type, location));
     }
 
@@ -57,7 +55,6 @@ public static class AdMob
 
     public static void setTagForChildDirectedTreatment(bool tagForChildDirectedTreatment)
     {
-        childDirected = tagForChildDirectedTreatment;
         Debug.Log("[AdMob] setTagForChildDirectedTreatment " + tagForChildDirectedTreatment);
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Audio Toolkit: no audio device; each call logs what would play, and the controller keeps the current
-// music (with its paused flag), the category volumes and DisableAudio.
+// music, the category volumes and DisableAudio.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,9 +10,6 @@ public class AudioObject : Object
     public string category;
     public float volume = 1f;
     public float pitch = 1f;
-    internal bool paused;
-
-    public bool IsPaused() { return paused; }
 }
 
 public class AudioController : MonoBehaviour
@@ -90,7 +87,6 @@ public class AudioController : MonoBehaviour
     {
         var c = Get();
         if (c == null || c.mMusic == null) return;
-        c.mMusic.paused = true;
         Debug.Log(string.Format("[Audio] pause music {0} (fade out {1} s)", c.mMusic.audioID, fadeOut));
     }
 
@@ -98,7 +94,6 @@ public class AudioController : MonoBehaviour
     {
         var c = Get();
         if (c == null || c.mMusic == null) return;
-        c.mMusic.paused = false;
         Debug.Log(string.Format("[Audio] unpause music {0} (fade in {1} s)", c.mMusic.audioID, fadeIn));
     }
 

@@ -10,9 +10,8 @@ using UnityEngine;
 
 namespace Facebook.Unity
 {
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET }
     public delegate void InitDelegate();
-    public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
     public interface IResult
@@ -20,11 +19,10 @@ namespace Facebook.Unity
         string Error { get; }
         string RawResult { get; }
         bool Cancelled { get; }
-        IDictionary<string, object> ResultDictionary { get; }
     }
-    public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
-    public interface IGraphResult : IResult { IList<object> ResultList { get; } Texture2D Texture { get; } }
-    public interface IAppRequestResult : IResult { string RequestID { get; } IEnumerable<string> To { get; } }
+    public interface ILoginResult : IResult { }
+    public interface IGraphResult : IResult { }
+    public interface IAppRequestResult : IResult { }
 
     public class AccessToken
     {
@@ -43,12 +41,6 @@ namespace Facebook.Unity
         public string Error { get; set; }
         public string RawResult { get; set; }
         public bool Cancelled { get; set; }
-        public IDictionary<string, object> ResultDictionary { get { return Json.Deserialize(RawResult) as Dictionary<string, object>; } }
-        public IList<object> ResultList { get { return Json.Deserialize(RawResult) as List<object>; } }
-        public AccessToken AccessToken { get; set; }
-        public Texture2D Texture { get { return null; } }
-        public string RequestID { get; set; }
-        public IEnumerable<string> To { get; set; }
     }
 
     public static class FB
@@ -64,14 +56,14 @@ namespace Facebook.Unity
             get { var t = AccessToken.CurrentAccessToken; return t != null && t.ExpirationTime > DateTime.UtcNow; }
         }
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init(InitDelegate onInitComplete)
         {
             IsInitialized = true;
             var session = File.Exists(DataPath("facebook_session.json")) ? JObject.Parse(File.ReadAllText(DataPath("facebook_session.json"))) : null;
             if (session != null)
                 AccessToken.CurrentAccessToken = new AccessToken((string)session["access_token"], (string)session["user_id"], (DateTime)session["expiration"]);
             Debug.Log("[Facebook] Init: logged in = " + IsLoggedIn);
-            if (onInitComplete != null) onInitComplete();
+            onInitComplete();
         }
 
         /// <summary>The account that logs in, or null without the accounts file.</summary>
@@ -86,25 +78,25 @@ namespace Facebook.Unity
             return friends is JObject ? (JArray)friends["data"] : (friends as JArray ?? new JArray());
         }
 
-        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             var account = Account();
             var result = new FBResult();
+            AccessToken token = null;
             if (!IsInitialized) result.Error = "The Facebook SDK is not initialized";
             else if (account == null) { result.Cancelled = true; result.RawResult = "{\"cancelled\":true}"; }
             else
             {
-                var token = new AccessToken(Guid.NewGuid().ToString("N"), (string)account["id"], DateTime.UtcNow.AddDays(60));
+                token = new AccessToken(Guid.NewGuid().ToString("N"), (string)account["id"], DateTime.UtcNow.AddDays(60));
                 AccessToken.CurrentAccessToken = token;
                 var session = new JObject { ["user_id"] = token.UserId, ["access_token"] = token.TokenString, ["expiration"] = token.ExpirationTime };
                 File.WriteAllText(DataPath("facebook_session.json"), session.ToString());
-                session["permissions"] = new JArray((permissions ?? Enumerable.Empty<string>()).ToArray());
+                session["permissions"] = new JArray(permissions.ToArray());
                 result.RawResult = session.ToString(Newtonsoft.Json.Formatting.None);
-                result.AccessToken = token;
             }
-            Debug.Log(string.Format("[Facebook] LogInWithReadPermissions({0}): {1}", string.Join(",", permissions ?? Enumerable.Empty<string>()),
-                result.Error ?? (result.Cancelled ? "cancelled" : "logged in as " + result.AccessToken.UserId)));
-            if (callback != null) callback(result);
+            Debug.Log(string.Format("[Facebook] LogInWithReadPermissions({0}): {1}", string.Join(",", permissions),
+                result.Error ?? (result.Cancelled ? "cancelled" : "logged in as " + token.UserId)));
+            callback(result);
         }
 
         public static void LogOut()
@@ -114,7 +106,7 @@ namespace Facebook.Unity
             Debug.Log("[Facebook] LogOut");
         }
 
-        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, IDictionary<string, string> formData = null)
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
             var result = new FBResult();
             var account = IsLoggedIn ? Account() : null;
@@ -122,10 +114,8 @@ namespace Facebook.Unity
             var path = parts[0].Split('/');
             var args = parts.Length > 1 ? parts[1].Split('&') : new string[0];
             var picture = path.Length == 2 && path[1] == "picture";
-            var pictureFile = Path.Combine(Path.GetFullPath(Application.persistentDataPath), "pictures", path[0] + ".png");
-            // A user's picture is public on the Graph API: with a picture file it is answered without a session too.
-            if (account == null && !(picture && path[0] != "me" && File.Exists(pictureFile))) result.Error = "Not logged in";
-            else if (method != HttpMethod.GET) result.Error = "Unsupported method " + method;
+            // A user's picture is public on the Graph API: it is answered without a session too.
+            if (account == null && !(picture && path[0] != "me")) result.Error = "Not logged in";
             else if (path.Length == 1 && path[0] == "me")
             {
                 var fields = args.Where(a => a.StartsWith("fields=")).SelectMany(a => Uri.UnescapeDataString(a.Substring(7)).Split(','))
@@ -144,30 +134,34 @@ namespace Facebook.Unity
                 else
                 {
                     var file = Path.Combine(Path.GetFullPath(Application.persistentDataPath), "pictures", id + ".png");
-                    result.RawResult = new JObject { ["data"] = new JObject { ["url"] = "file://" + file, ["is_silhouette"] = !File.Exists(file) } }
+                    // A user without a picture of their own has the service's silhouette: a blank placeholder.
+                    var silhouette = !File.Exists(file);
+                    if (silhouette)
+                    {
+                        file = Path.GetFullPath(DataPath("silhouette.png"));
+                        File.WriteAllBytes(file, new Texture2D(128, 128).EncodeToPNG());
+                    }
+                    result.RawResult = new JObject { ["data"] = new JObject { ["url"] = "file://" + file, ["is_silhouette"] = silhouette } }
                         .ToString(Newtonsoft.Json.Formatting.None);
                 }
             }
             else result.Error = "Unsupported Graph query " + query;
             Debug.Log(string.Format("[Facebook] API {0} {1}: {2}", method, query, result.Error ?? result.RawResult));
-            if (callback != null) callback(result);
+            callback(result);
         }
 
-        public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
-            int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
+        public static void AppRequest(string message, FacebookDelegate<IAppRequestResult> callback)
         {
             var result = new FBResult();
             var account = IsLoggedIn ? Account() : null;
             if (account == null) result.Error = "Not logged in";
             else
             {
-                var ids = (to ?? Friends(account).Select(f => (string)f["id"])).Except(excludeIds ?? Enumerable.Empty<string>());
-                result.To = ids.Take(maxRecipients ?? int.MaxValue).ToList();
-                result.RequestID = Guid.NewGuid().ToString("N");
-                result.RawResult = new JObject { ["request"] = result.RequestID, ["to"] = new JArray(result.To.ToArray()) }.ToString(Newtonsoft.Json.Formatting.None);
+                var to = Friends(account).Select(f => (string)f["id"]).ToArray();
+                result.RawResult = new JObject { ["request"] = Guid.NewGuid().ToString("N"), ["to"] = new JArray(to) }.ToString(Newtonsoft.Json.Formatting.None);
             }
-            Debug.Log(string.Format("[Facebook] AppRequest \"{0}\" (title \"{1}\", data \"{2}\"): {3}", message, title, data, result.Error ?? result.RawResult));
-            if (callback != null) callback(result);
+            Debug.Log(string.Format("[Facebook] AppRequest \"{0}\": {1}", message, result.Error ?? result.RawResult));
+            callback(result);
         }
 
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)

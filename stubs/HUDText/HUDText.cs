@@ -1,4 +1,4 @@
-// Stand-in for the HUDText add-on for NGUI: the root, the floating texts (kept with colour and time, nothing drawn), the follow script.
+// Stand-in for the HUDText add-on for NGUI: the root, the floating texts (kept with their time, nothing drawn), the follow script.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -23,7 +23,6 @@ public class HUDText : MonoBehaviour
     public class Entry
     {
         public string text;
-        public Color color;
         public float time;
         public float stay;
     }
@@ -34,7 +33,7 @@ public class HUDText : MonoBehaviour
 
     public void Add(object text, Color color, float stayDuration)
     {
-        mEntries.Add(new Entry { text = text == null ? "" : text.ToString(), color = color, time = Time.realtimeSinceStartup, stay = stayDuration });
+        mEntries.Add(new Entry { text = text == null ? "" : text.ToString(), time = Time.realtimeSinceStartup, stay = stayDuration });
     }
 
     public List<Entry> entries { get { Prune(); return mEntries; } }

@@ -66,7 +66,7 @@ public class UISlider : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
+    public enum Arrangement { Horizontal }
     public Arrangement arrangement = Arrangement.Horizontal;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
@@ -108,10 +108,8 @@ public class UICamera : MonoBehaviour
 
 public class UITooltip : MonoBehaviour
 {
-    // The tooltip text on show; null when hidden.
-    public static string text { get; private set; }
-    static UITooltip() { EngineHost.Resetting += () => text = null; }
-    public static void ShowText(string tooltipText) { text = tooltipText; }
+    // Nothing is drawn: no tooltip shows.
+    public static void ShowText(string tooltipText) { }
 }
 
 public static class NGUITools

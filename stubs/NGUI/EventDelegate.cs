@@ -1,4 +1,4 @@
-// Stand-in for NGUI (UI toolkit): EventDelegate, a serializable call of a target's method by name, or a code callback.
+// Stand-in for NGUI (UI toolkit): EventDelegate, a serializable call of a target's method by name.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -11,16 +11,13 @@ public class EventDelegate
     // Serialized, so Object.Instantiate points a cloned delegate at the cloned target.
     public MonoBehaviour target;
     public string methodName;
-    [NonSerialized] Action mCallback;
 
     public EventDelegate() { }
-    public EventDelegate(Action callback) { mCallback = callback; }
     public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
-    // Calls the callback, or the target's parameterless method (public or private, base classes included).
+    // Calls the target's parameterless method (public or private, base classes included).
     public bool Execute()
     {
-        if (mCallback != null) { mCallback(); return true; }
         if (target == null || string.IsNullOrEmpty(methodName)) return false;
         const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         for (var t = target.GetType(); t != null; t = t.BaseType)
@@ -45,17 +42,5 @@ public class EventDelegate
             try { del.Execute(); }
             catch (Exception e) { Debug.LogException(e); }
         }
-    }
-
-    public static void Add(List<EventDelegate> list, EventDelegate del)
-    {
-        if (list != null && del != null && !list.Contains(del)) list.Add(del);
-    }
-
-    public static EventDelegate Add(List<EventDelegate> list, Action callback)
-    {
-        var del = new EventDelegate(callback);
-        Add(list, del);
-        return del;
     }
 }

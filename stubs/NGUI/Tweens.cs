@@ -3,8 +3,6 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public float duration = 1f;
-    public float delay;
     // 0 at the start of the tween, 1 at its end.
     public float tweenFactor;
 
@@ -18,14 +16,6 @@ public class TweenColor : UITweener
     public Color to = Color.white;
 }
 
-public class TweenAlpha : UITweener
-{
-    public float from = 1f;
-    public float to = 1f;
-}
+public class TweenAlpha : UITweener { }
 
-public class TweenScale : UITweener
-{
-    public Vector3 from = Vector3.one;
-    public Vector3 to = Vector3.one;
-}
+public class TweenScale : UITweener { }

@@ -3,18 +3,15 @@ using UnityEngine;
 
 public class UIWidget : MonoBehaviour
 {
-    public enum AspectRatioSource { Free, BasedOnWidth, BasedOnHeight }
+    public enum AspectRatioSource { Free, BasedOnWidth }
 
     [SerializeField] Color mColor = Color.white;
     [SerializeField] int mWidth = 100;
     [SerializeField] int mHeight = 100;
-    [SerializeField] int mDepth;
     [SerializeField] AspectRatioSource mKeepAspectRatio;
     public float aspectRatio = 1f;
 
     public Color color { get { return mColor; } set { mColor = value; } }
-    public float alpha { get { return mColor.a; } set { mColor.a = value; } }
-    public int depth { get { return mDepth; } set { mDepth = value; } }
 
     // Switching to a kept ratio records the current one; the followed side then tracks the other.
     public AspectRatioSource keepAspectRatio
@@ -30,16 +27,6 @@ public class UIWidget : MonoBehaviour
         {
             mWidth = value;
             if (mKeepAspectRatio == AspectRatioSource.BasedOnWidth && aspectRatio > 0f) mHeight = Mathf.RoundToInt(mWidth / aspectRatio);
-        }
-    }
-
-    public int height
-    {
-        get { return mHeight; }
-        set
-        {
-            mHeight = value;
-            if (mKeepAspectRatio == AspectRatioSource.BasedOnHeight) mWidth = Mathf.RoundToInt(mHeight * aspectRatio);
         }
     }
 
@@ -77,17 +64,10 @@ public class UI2DSprite : UIWidget
 {
     [SerializeField] Sprite mSprite;
     public Sprite sprite2D { get { return mSprite; } set { mSprite = value; } }
-
-    public override void MakePixelPerfect()
-    {
-        if (mSprite != null) SetNativeSize(Mathf.RoundToInt(mSprite.rect.width), Mathf.RoundToInt(mSprite.rect.height));
-    }
 }
 
 public class UIPanel : MonoBehaviour
 {
     [SerializeField] int mDepth;
-    [SerializeField] float mAlpha = 1f;
     public int depth { get { return mDepth; } set { mDepth = value; } }
-    public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 }

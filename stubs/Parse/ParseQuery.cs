@@ -28,7 +28,6 @@ namespace Parse
             return o => o.ContainsKey(key) && test(o.fields[key]);
         }
 
-        public ParseQuery<T> WhereEqualTo(string key, object value) { return With(On(key, v => Same(v, value))); }
         public ParseQuery<T> WhereContainedIn<TIn>(string key, IEnumerable<TIn> values)
         {
             var list = values.Cast<object>().ToList();
@@ -47,9 +46,7 @@ namespace Parse
             return q2;
         }
 
-        public ParseQuery<T> OrderBy(string key) { return With(orderKey: key); }
         public ParseQuery<T> OrderByDescending(string key) { return With(orderKey: key, descending: true); }
-        public ParseQuery<T> ThenBy(string key) { return With(orderKey: key, thenBy: true); }
         public ParseQuery<T> ThenByDescending(string key) { return With(orderKey: key, descending: true, thenBy: true); }
 
         bool Matches(ParseObject o) { return _where.All(w => w(o)); }

@@ -66,18 +66,6 @@ namespace Parse
             return Convert<T>(value);
         }
 
-        public bool TryGetValue<T>(string key, out T result)
-        {
-            object value;
-            try
-            {
-                if (fields.TryGetValue(key, out value)) { result = Convert<T>(value); return true; }
-            }
-            catch (InvalidCastException) { }
-            result = default(T);
-            return false;
-        }
-
         static T Convert<T>(object value)
         {
             if (value == null || value is T) return (T)value;

@@ -14,9 +14,6 @@ public static class ObjectPoolController
         EngineHost.Resetting += () => { mFree.Clear(); mPrefabOf.Clear(); };
     }
 
-    public static GameObject Instantiate(GameObject prefab) { return Instantiate(prefab, Vector3.zero, Quaternion.identity); }
-    public static GameObject Instantiate(GameObject prefab, Vector3 position) { return Instantiate(prefab, position, Quaternion.identity); }
-
     public static GameObject Instantiate(GameObject prefab, Vector3 position, Quaternion rotation)
     {
         var free = FreeList(prefab);

@@ -37,15 +37,12 @@ namespace UnityEngine
         }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -63,12 +60,9 @@ namespace UnityEngine
 
         public static Gyroscope gyro { get; private set; } = new Gyroscope();
         public static Vector3 acceleration { get { return EngineHost.Acceleration; } }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static int touchCount { get { return _touches.Length; } }
-        public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
         public static Touch GetTouch(int index) { return _touches[index]; }
         public static bool GetKey(KeyCode key) { return _held.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return _held.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
 
         // A pressed key is down (and held) for the next frame, up the frame after.
@@ -92,7 +86,6 @@ namespace UnityEngine
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
@@ -109,7 +102,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static string persistentDataPath { get; internal set; } = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") ?? Path.GetFullPath(".data");
         public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static NetworkReachability internetReachability { get { return reachability; } }
 
         public static void Quit()
@@ -119,7 +111,6 @@ namespace UnityEngine
             PlayerPrefs.Save();
             EngineHost.QuitRequested = true;
         }
-        public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
     }
 
     // Kept in playerprefs.json in the data folder: loaded on first use, written by Save (and Application.Quit).
@@ -143,22 +134,9 @@ namespace UnityEngine
         internal static void Reset() { _values = null; }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; }
-        public static void SetInt(string key, int value) { Values[key] = (long)value; }
-        public static void SetFloat(string key, float value) { Values[key] = (double)value; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { object v; return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { object v; return Values.TryGetValue(key, out v) && v is long l ? (int)l : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            object v;
-            if (!Values.TryGetValue(key, out v)) return defaultValue;
-            return v is double d ? (float)d : v is long l ? l : defaultValue;
-        }
 
         public static void Save()
         {
@@ -192,20 +170,12 @@ namespace UnityEngine
         public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message + Environment.NewLine + exception.StackTrace); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogFormat(Object context, string format, params object[] args) { LogFormat(format, args); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogWarningFormat(Object context, string format, params object[] args) { LogWarningFormat(format, args); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogErrorFormat(Object context, string format, params object[] args) { LogErrorFormat(format, args); }
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Text(message)); }
-        public static void Assert(bool condition, object message, Object context) { Assert(condition, message); }
     }
 
     public static class SystemInfo
     {
         public static bool supportsGyroscope { get { return false; } }
-        public static string deviceUniqueIdentifier { get { return "0123456789abcdef"; } }
     }
 
     public static class Handheld
@@ -221,14 +191,8 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args) { this.className = className; Debug.Log(GetType().Name + " " + className + Args(args)); }
         static string Args(object[] args) { return "(" + string.Join(", ", (args ?? new object[0]).Select(a => a == null ? "null" : a.ToString())) + ")"; }
         void Note(string what, string name, object[] args) { Debug.Log("AndroidJava " + className + "." + what + " " + name + Args(args)); }
-        public void Call(string methodName, params object[] args) { Note("Call", methodName, args); }
-        public T Call<T>(string methodName, params object[] args) { Note("Call", methodName, args); return Default<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) { Note("CallStatic", methodName, args); }
-        public T CallStatic<T>(string methodName, params object[] args) { Note("CallStatic", methodName, args); return Default<T>(methodName); }
-        public T Get<T>(string fieldName) { Note("Get", fieldName, null); return Default<T>(fieldName); }
-        public void Set<T>(string fieldName, T value) { Note("Set", fieldName, new object[] { value }); }
         public T GetStatic<T>(string fieldName) { Note("GetStatic", fieldName, null); return Default<T>(fieldName); }
-        public void SetStatic<T>(string fieldName, T value) { Note("SetStatic", fieldName, new object[] { value }); }
         static T Default<T>(string name)
         {
             return typeof(AndroidJavaObject).IsAssignableFrom(typeof(T)) ? (T)(object)new AndroidJavaObject(name) : default(T);

@@ -17,10 +17,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        [SerializeField] bool m_Orthographic = true;
         [SerializeField] float m_OrthographicSize = 5;
-        public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
-        public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         public float aspect { get { return pixelWidth / (float)pixelHeight; } }
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
@@ -38,16 +35,8 @@ namespace UnityEngine
             var h = m_OrthographicSize; var w = h * aspect;
             return transform.position + transform.rotation * new Vector3((v.x - 0.5f) * 2 * w, (v.y - 0.5f) * 2 * h, v.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 p)
-        {
-            var h = m_OrthographicSize; var w = h * aspect;
-            var l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-            return new Vector3(l.x / (2 * w) + 0.5f, l.y / (2 * h) + 0.5f, l.z);
-        }
         public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
         public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
-        public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.forward); }
     }
 
@@ -68,30 +57,17 @@ namespace UnityEngine
             foreach (var kv in source._values) _values[kv.Key] = kv.Value;
         }
         T Get<T>(string n, T fallback) { object v; return _values.TryGetValue(n, out v) && v is T t ? t : fallback; }
-        public bool HasProperty(string n) { return _values.ContainsKey(n); }
         public float GetFloat(string n) { return Get(n, 0f); }
         public void SetFloat(string n, float v) { _values[n] = v; }
-        public int GetInt(string n) { return (int)GetFloat(n); }
-        public void SetInt(string n, int v) { SetFloat(n, v); }
-        public Color GetColor(string n) { return Get(n, new Color(0, 0, 0, 0)); }
         public void SetColor(string n, Color v) { _values[n] = v; }
-        public Texture GetTexture(string n) { return Get<Texture>(n, null); }
-        public void SetTexture(string n, Texture v) { _values[n] = v; }
-        public Color color { get { return Get("_Color", Color.white); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
     }
 
     public class Renderer : Component
     {
         [SerializeField] bool m_Enabled = true;
         [SerializeField] Material m_Material;
-        [SerializeField] int m_SortingOrder;
-        [SerializeField] string m_SortingLayerName = "Default";
         Material _instance;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-        public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
-        public Material sharedMaterial { get { return _instance ?? m_Material; } set { m_Material = value; _instance = null; } }
         public Material material
         {
             get
@@ -111,11 +87,8 @@ namespace UnityEngine
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_FlipX, m_FlipY;
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Color color { get { return m_Color; } set { m_Color = value; } }
-        public bool flipX { get { return m_FlipX; } set { m_FlipX = value; } }
-        public bool flipY { get { return m_FlipY; } set { m_FlipY = value; } }
     }
 
     public class Texture : Object
@@ -146,7 +119,6 @@ namespace UnityEngine
 
         public byte[] EncodeToPNG() { return _png != null ? (byte[])_png.Clone() : Png.Blank(w, h); }
         public void ReadPixels(Rect source, int destX, int destY) { }
-        public void SetPixel(int x, int y, Color color) { }
         public void Apply() { }
     }
 
@@ -215,7 +187,6 @@ namespace UnityEngine
         public float length { get; internal set; }
         public float normalizedTime { get; internal set; }
         public float speed { get; internal set; }
-        public bool IsName(string name) { return Animator.StringToHash(name) == fullPathHash; }
     }
 
     public class Animator : Behaviour
@@ -223,7 +194,6 @@ namespace UnityEngine
         public float stateLength = 0.5f;
         public string defaultState = "Default";
         [SerializeField] float m_Speed = 1;
-        readonly Dictionary<string, object> _params = new Dictionary<string, object>();
         readonly HashSet<string> _triggers = new HashSet<string>();
         int? _state;
         float _enteredAt;
@@ -233,12 +203,9 @@ namespace UnityEngine
             unchecked { var h = 17; foreach (var ch in name ?? "") h = h * 31 + ch; return h; }
         }
         int State { get { return _state ?? StringToHash(defaultState); } }
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0) { Play(StringToHash(stateName), layer, normalizedTime); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0) { _state = stateNameHash; _enteredAt = Time.time; }
         public void SetTrigger(string name) { _triggers.Add(name); }
         public void ResetTrigger(string name) { _triggers.Remove(name); }
-        public void SetBool(string name, bool v) { _params[name] = v; }
-        public bool GetBool(string name) { object v; return _params.TryGetValue(name, out v) && v is bool b && b; }
         public bool IsInTransition(int layerIndex) { return false; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -251,11 +218,8 @@ namespace UnityEngine
     {
         [SerializeField] bool m_PlayOnAwake = true;
         bool? _playing;
-        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
         public bool isPlaying { get { return (_playing ?? m_PlayOnAwake) && gameObject.activeInHierarchy; } }
-        public void Play() { Play(true); }
         public void Play(bool withChildren) { _playing = true; if (withChildren) Children(p => p.Play(false)); }
-        public void Stop() { Stop(true); }
         public void Stop(bool withChildren) { _playing = false; if (withChildren) Children(p => p.Stop(false)); }
         void Children(Action<ParticleSystem> a) { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) if (p != this) a(p); }
     }
@@ -287,10 +251,8 @@ namespace UnityEngine
             }
         }
         public string url { get; private set; }
-        public bool isDone { get { return true; } }
         public string error { get; private set; }
         public byte[] bytes { get; private set; }
-        public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture { get { return _texture ?? (error == null ? new Texture2D(8, 8) : null); } }
         public void Dispose() { }
     }

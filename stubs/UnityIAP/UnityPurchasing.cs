@@ -6,9 +6,9 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum ProductType { Consumable, NonConsumable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable }
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
 
     public interface IStoreListener
@@ -22,7 +22,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
     public interface IStoreExtension { }
     public interface IExtensionProvider { T GetExtension<T>() where T : IStoreExtension; }
@@ -126,8 +125,6 @@ namespace UnityEngine.Purchasing
             Debug.Log(string.Format("[UnityIAP] InitiatePurchase({0}): failed, {1}", productId, reason));
             listener.OnPurchaseFailed(product ?? new Product(new ProductDefinition(productId, ProductType.Consumable), new ProductMetadata("", "", "", "", 0m)), reason);
         }
-
-        public void ConfirmPendingPurchase(Product product) { Debug.Log("[UnityIAP] ConfirmPendingPurchase(" + product.definition.id + ")"); }
 
         public T GetExtension<T>() where T : IStoreExtension { return (T)(object)this; }
 
