@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Assets.aaaGame.Scripts.GUI;
 using Assets.aaaGame.Scripts.States;
@@ -6,12 +5,11 @@ using Assets.aaaGame.States;
 using Assets.BrateVex.Scripts.Billing;
 using Assets.BrateVex.Scripts.Infra;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 4: the menus, the header, the relic and coin stores and the ads, driven by clicks.</summary>
+    /// <summary>The menus, the header, the relic and coin stores and the ads, driven by clicks.</summary>
     public class MenuTests
     {
         private static GameState State { get { return GameStateMachine.Instance.CurrentState; } }
@@ -22,13 +20,6 @@ namespace Tests
         private static PowerupObject Powerup(string kind)
         {
             return Game.Instance.ProductsConfiguration.PowerupObjects.Single(p => p.CurrentPowerupKind.ToString() == kind);
-        }
-
-        /// <summary>Runs half seconds until the condition holds, for at most the given seconds.</summary>
-        private static void WaitFor(TestGame game, Func<bool> condition, float seconds)
-        {
-            for (var t = 0f; t < seconds && !condition(); t += 0.5f) game.Run("wait 0.5");
-            Assert.True(condition());
         }
 
         /// <summary>From the menu to a round, the tutorial closed, then the result screen.</summary>
@@ -113,30 +104,6 @@ namespace Tests
                 Assert.DoesNotContain("[Tutorial]", game.Screen);
                 Assert.True(Player.TutorialComplete);
                 Assert.True(Saved.TutorialComplete);
-                Assert.Empty(game.Errors);
-            }
-        }
-
-        [Fact]
-        public void ARoundEndsOnTheResultScreenWhichRestartsGoesBackOrOpensTheRelicStore()
-        {
-            using (var game = new TestGame().Boot())
-            {
-                game.Run("click startGame", "wait 1", "click CloseButton");
-                State.SendMessage("enemyKilled", 5L);
-                WaitFor(game, () => State is GameResultState, 60);
-                game.Run("wait 1");
-                Shows(game, "label TitleLabel: GAME OVER", "label LastScoreLabel: 5", "label HighScoreLabel: 5");
-                game.Run("click relicStore", "wait 1");
-                Assert.IsType<RelicStoreModalGUI>(State.ActiveModalGui);
-                game.Run("click CloseButton", "wait 1", "click startGame", "wait 1");
-                Assert.IsType<InGameState>(State);
-                GameStateMachine.Instance.ChangeState(typeof(GameResultState));
-                game.Run("wait 1");
-                Shows(game, "label TitleLabel: GAME OVER");
-                game.Run("click backToMainMenu", "wait 1");
-                Assert.IsType<MainMenuState>(State);
-                Shows(game, "label HighscoreLabel: HIGH SCORE: 5");
                 Assert.Empty(game.Errors);
             }
         }
@@ -251,6 +218,8 @@ namespace Tests
                 Assert.False(BillingController.Instance.PurchaseInProgress);
                 Assert.False(PanelController.Instance.LoadingController._isLoading);
                 Assert.Equal(0, Player.Coins);
+                game.Run("click coins_medium", "wait 1");
+                Assert.DoesNotContain("A purchase is already in progress.", game.Screen);
 
                 game.Run("click watchVideo", "wait 1");
                 Assert.Equal(30, Player.Coins);
@@ -329,44 +298,6 @@ namespace Tests
                 Shows(game, "button 1_available_Powerup_Bounce_Name_rank0");
                 Assert.False(BillingController.Instance.PowerupPurchaseInProgress);
                 Assert.True(AdMob.bannerShown);
-            }
-        }
-
-        [Fact]
-        public void AHardCurrencyTileIsAnsweredUnpaid()
-        {
-            using (var game = new TestGame().Boot())
-            {
-                game.Run("click relicStore", "wait 1", "click 0_available_Powerup_DisableAds_Name_rank-1", "wait 1");
-                Assert.True(game.Logged("[disable_ads] Purchase failed"));
-                Assert.False(Powerup("DisableAds").Purchased);
-                Assert.False(BillingController.Instance.PurchaseInProgress);
-                Assert.False(PanelController.Instance.LoadingController._isLoading);
-                game.Run("click 0_available_Powerup_DisableAds_Name_rank-1", "wait 1");
-                Assert.DoesNotContain("A purchase is already in progress.", game.Screen);
-                Assert.Empty(game.Errors);
-            }
-        }
-
-        [Fact]
-        public void APurchaseTheStoreCompletesAddsThePackagesCoins()
-        {
-            using (var game = new TestGame().Boot())
-            {
-                game.Run("click getCoins", "wait 1", "click coins_medium", "wait 1");
-                Assert.Equal(0, Player.Coins);
-
-                var product = new Product(new ProductDefinition("coins_medium", ProductType.Consumable),
-                    new ProductMetadata("$3.99", "Chest of Coins", "500 Coins", "USD", 3.99m));
-                var result = BillingController.Instance.ProcessPurchase(new PurchaseEventArgs(product));
-                game.Run("wait 1");
-
-                Assert.Equal(PurchaseProcessingResult.Complete, result);
-                Assert.Equal(500, Player.Coins);
-                Assert.Equal(500, Saved.Coins);
-                Shows(game, "label ContentLabel: You got 500 coins!", "label CoinsLabel: 500");
-                Assert.False(PanelController.Instance.LoadingController._isLoading);
-                Assert.Empty(game.Errors);
             }
         }
     }

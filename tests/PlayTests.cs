@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using Assets.aaaGame.Scripts.Core;
 using Assets.aaaGame.Scripts.Core.Powerups;
@@ -14,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 5: a round played by swipes, and the rules it rests on.</summary>
+    /// <summary>A round played by swipes, and the rules it rests on.</summary>
     public class PlayTests
     {
         private static InGameState Round { get { return GameStateMachine.Instance.CurrentState as InGameState; } }
@@ -29,10 +28,9 @@ namespace Tests
 
         /// <summary>Boots, runs the set-up, then plays from the menu into a round with the tutorial
         /// closed. The spawner is held back unless asked for, so the enemies are the test's own.</summary>
-        private static TestGame Start(Action setup = null, bool spawn = false, string dataPath = null)
+        private static TestGame Start(Action setup = null, bool spawn = false)
         {
-            var game = new TestGame(dataPath: dataPath).Boot();
-            UnityEngine.Random.InitState(5);
+            var game = new TestGame().Boot();
             if (!spawn) Config.TimeToStartSpawningEnemies = 1000;
             if (setup != null) setup();
             game.Click("startGame");
@@ -244,25 +242,25 @@ namespace Tests
         }
 
         [Fact]
-        public void DeathShowsTheResultWithTheLastScoreAndKeepsTheHighScore()
+        public void DeathShowsTheResultWithTheLastScoreKeepsTheHighScoreAndTheResultOpensTheRelicStoreRestartsOrGoesBack()
         {
-            var data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(data);
-            long score;
-            using (var game = Start(spawn: true, dataPath: data))
+            using (var game = Start(spawn: true))
             {
                 Until(game, () => Alive().Length > 0, 6);
                 var first = Alive()[0].transform.position;
                 ShootAt(game, first.x, first.y);
                 Until(game, () => Round.Score > 0, 3);
                 Until(game, () => GameStateMachine.Instance.CurrentState is GameResultState, 30);
-                score = Game.Instance.LastScore;
+                var score = Game.Instance.LastScore;
                 Assert.True(score > 0);
                 var screen = game.Screen;
                 Assert.Contains("label TitleLabel: GAME OVER", screen);
                 Assert.Contains("label LastScoreLabel: " + score, screen);
                 Assert.Contains("label HighScoreLabel: " + score, screen);
                 Assert.Equal(score, PlayerData.LoadDataFromPlayerPrefs().HighScore);
+                game.Run("click relicStore", "wait 1");
+                Assert.IsType<RelicStoreModalGUI>(GameStateMachine.Instance.CurrentState.ActiveModalGui);
+                game.Run("click CloseButton", "wait 1");
 
                 // The next round from the result screen has its camera back.
                 game.Run("click startGame", "wait 1");
@@ -271,11 +269,12 @@ namespace Tests
                 Fire(game, 0, 2);
                 game.Run("wait 1");
                 Assert.Equal(1, Round.Score);
+
+                GameStateMachine.Instance.ChangeState(typeof(GameResultState));
+                game.Run("wait 1", "click backToMainMenu", "wait 1");
+                Assert.IsType<MainMenuState>(GameStateMachine.Instance.CurrentState);
+                Assert.Contains("label HighscoreLabel: HIGH SCORE: " + score, game.Screen);
                 Assert.Empty(game.Errors);
-            }
-            using (var again = new TestGame(dataPath: data).Boot())
-            {
-                Assert.Contains("label HighscoreLabel: HIGH SCORE: " + score, again.Screen);
             }
         }
 

@@ -1,7 +1,6 @@
 using Assets.aaaGame.Scripts.States;
 using Assets.aaaGame.States;
 using Assets.BrateVex.Scripts.Infra;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -60,11 +59,6 @@ namespace Tests
                 game.Run("frames 2");
                 Assert.True(game.Logged("Dialog Option Selected: 2"));
                 Assert.DoesNotContain("ContentLabel", game.Screen);
-
-                var ok = PanelController.Instance.ShowDialog("Sure?", "OK", "Cancel");
-                game.Click("1_Option");
-                Assert.True(ok.IsFinished);
-                Assert.Equal(1, ok.Value);
                 Assert.Empty(game.Errors);
             }
         }

@@ -27,6 +27,8 @@ namespace Tests
             DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataPath);
             Debug.Logged += OnLogged;
+            // The same random draws in every session, whichever tests ran before.
+            UnityEngine.Random.InitState(0);
             Session = new Session(DataPath, example);
         }
 
