@@ -139,7 +139,7 @@ namespace Facebook.Unity
                     if (silhouette)
                     {
                         file = Path.GetFullPath(DataPath("silhouette.png"));
-                        File.WriteAllBytes(file, new Texture2D(128, 128).EncodeToPNG());
+                        if (!File.Exists(file)) File.WriteAllBytes(file, new Texture2D(128, 128).EncodeToPNG());
                     }
                     result.RawResult = new JObject { ["data"] = new JObject { ["url"] = "file://" + file, ["is_silhouette"] = silhouette } }
                         .ToString(Newtonsoft.Json.Formatting.None);
