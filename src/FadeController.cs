@@ -77,8 +77,7 @@ public class FadeController : BaseGUIController {
         _baseAlpha = 1.0f;
         _targetCurrentLerpTime = 0.0f;
 
-        // A null callback keeps the one passed earlier, so a later fade may fire an earlier
-        // caller's callback.
+        // A null callback keeps one still waiting for an earlier fade; a callback runs once.
         if (callback != null) {
             _callback = callback;
         }
@@ -123,7 +122,9 @@ public class FadeController : BaseGUIController {
             // target is reached.
             if (_isFading && _callback != null)
             {
-                _callback();
+                var callback = _callback;
+                _callback = null;
+                callback();
             }
 
             _isFading = false;

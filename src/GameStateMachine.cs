@@ -112,6 +112,8 @@ public sealed class GameStateMachine : SingletonMonoBehaviour<GameStateMachine> 
 
         if (loadStateFuture.HasException) {
             _previousStates.Pop();
+            changeStateFuture.Exception = loadStateFuture.Exception;
+            changeStateFuture.SetAsFinished();
             throw loadStateFuture.Exception;
         }
 

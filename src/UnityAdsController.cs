@@ -49,8 +49,8 @@ public class UnityAdsController : SingletonMonoBehaviour<UnityAdsController>
 
         var options = new ShowOptions();
         // A caller-supplied callback replaces OnVideoFinished, so no coins are granted for that
-        // video here.
-        options.resultCallback = callback ?? OnVideoFinished;
+        // video here; the video still ends the playing state.
+        options.resultCallback = callback == null ? (Action<ShowResult>)OnVideoFinished : result => { _isPlayingVideo = false; callback(result); };
 
         Advertisement.Show(placement, options);
 

@@ -3,6 +3,7 @@ using Assets.aaaGame.Scripts.GUI;
 using Assets.aaaGame.Scripts.States;
 using Assets.aaaGame.States;
 using Assets.BrateVex.Scripts.Billing;
+using Assets.BrateVex.Scripts.GUI;
 using Assets.BrateVex.Scripts.Infra;
 using UnityEngine;
 using Xunit;
@@ -97,6 +98,10 @@ namespace Tests
                 Assert.IsType<RelicStoreModalGUI>(State.ActiveModalGui);
                 game.Run("click CloseButton", "wait 1", "click getCoins", "wait 1");
                 Assert.IsType<CoinStoreModalGUI>(State.ActiveModalGui);
+                // From the relic store's own button, the coin store takes the store's place on the
+                // modal stack.
+                game.Run("click CloseButton", "wait 1", "click relicStore", "wait 1", "click getCoins", "wait 1");
+                Assert.Same(State.ActiveModalGui, ModalGUIController.ModalGuiControllersStack.Single());
                 game.Run("click CloseButton", "wait 1", "click showTutorial", "wait 1");
                 Shows(game, "[Tutorial]");
                 Assert.False(Player.TutorialComplete);
@@ -287,6 +292,10 @@ namespace Tests
                 game.Run("click relicStore", "wait 1", "click 1_available_Powerup_Frenzy_Name_rank1", "wait 1");
                 Shows(game, "label ContentLabel: Not enough coins.");
                 Assert.IsType<RelicStoreModalGUI>(State.ActiveModalGui);
+                // The dialog sits one above every other panel.
+                var panels = PanelController.Instance.GetComponentsInChildren<UIPanel>();
+                var dialog = panels.Single(p => p.GetComponent<DialogGUIController>() != null);
+                Assert.Equal(panels.Where(p => p != dialog).Max(p => p.depth) + 1, dialog.depth);
                 Assert.Equal(new[] { "Error on Powerup Purchase: Cost = 50; Player Coins = 40. Aborting.." }, game.Errors);
                 game.Run("click 0_Option", "wait 1");
 

@@ -325,7 +325,7 @@ namespace Tests
                 game.Run("wait 1");
                 game.Click("coins_small");
                 Logged(game, "[GameAnalytics] DesignEvent Purchase:Init:CoinPackage:PackageID:coins_small",
-                    "[Parse] Analytics: Purchase.Init.CoinPackage {PackageID=coins_small}", "[UnityAnalytics] CustomEvent Purchase:Init:CoinPackage {}");
+                    "[Parse] Analytics: Purchase.Init.CoinPackage {PackageID=coins_small}", "[UnityAnalytics] CustomEvent Purchase:Init:CoinPackage {PackageID=coins_small}");
 
                 cache["Source"] = "Store";
                 var result = BillingController.Instance.ProcessPurchase(new PurchaseEventArgs(new Product(

@@ -1,6 +1,7 @@
 using Assets.aaaGame.Scripts.States;
 using Assets.aaaGame.States;
 using Assets.BrateVex.Scripts.Infra;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -18,6 +19,21 @@ namespace Tests
                 Assert.Contains("label HighscoreLabel: HIGH SCORE: 0", game.Screen);
                 Assert.Contains("button startGame", game.Screen);
                 Assert.True(game.Logged("GameInitialized"));
+
+                // The loading background follows a new screen size, even with the same aspect.
+                try
+                {
+                    Screen.width = 1440;
+                    Screen.height = 2560;
+                    game.Run("frames 1");
+                    var background = PanelController.Instance.LoadingController.BackgroundTexture.mainTexture;
+                    Assert.Equal(new[] { 1440, 2560 }, new[] { background.width, background.height });
+                }
+                finally
+                {
+                    Screen.width = 720;
+                    Screen.height = 1280;
+                }
                 Assert.Empty(game.Errors);
             }
         }

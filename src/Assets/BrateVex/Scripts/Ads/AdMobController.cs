@@ -96,8 +96,9 @@ namespace Assets.BrateVex.Scripts.Ads
                 return false;
             }
 
+            // The coroutine runs to its end at once; it resets the counter only when it displays.
             StartCoroutine(DisplayInterstitalCoRoutine());
-            return true;
+            return _currentRequest == 0;
         }
 
         private IEnumerator DisplayInterstitalCoRoutine()

@@ -17,16 +17,19 @@ namespace Assets.BrateVex.Scripts.GUI
 
             // This places the panel one above every panel under the PanelController. When there
             // are no panels the highest depth is -10, so the panel gets -9.
+            var currentDepth = panel.depth;
             panel.depth = 1 + SingletonMonoBehaviour<PanelController>.Instance.GetHighestPanelDepth();
 
             // Base Panel
             var baseDepth = panel.depth;
           
-            // Fixing all childrens recursively
+            // Fixing all childrens recursively; they keep their spacing from the panel, as in
+            // SendToBack. The lookup also returns the panel itself, which is already placed.
             var childPanels = panel.GetComponentsInChildren<UIPanel>();
             for (var i = 0; i < childPanels.Length; i++)
             {
-                childPanels[i].depth = baseDepth + 1;
+                if (childPanels[i] != panel)
+                    childPanels[i].depth = baseDepth + childPanels[i].depth - currentDepth;
             }
         }
 
@@ -49,9 +52,11 @@ namespace Assets.BrateVex.Scripts.GUI
             var childPanels = panel.GetComponentsInChildren<UIPanel>();
             // Children keep their spacing relative to the old depth. For example, with the panel
             // at 5, a child at 7 and a lowest depth of 0, the new depth is -50 and the child goes
-            // to -50 + 2 = -48.
+            // to -50 + 2 = -48. The lookup also returns the panel itself, which is already placed.
             for (var i = 0; i < childPanels.Length; i++)
             {
+                if (childPanels[i] == panel)
+                    continue;
                 var depthDifference = childPanels[i].depth - currentDepth;
                 childPanels[i].depth = newDepth + depthDifference;
             }

@@ -97,7 +97,7 @@ public class LoadingController : BaseGUIController
 
     private void TryCreateBackgroundTexture() {
         var newAspectRatio = Screen.width / (float)Screen.height;
-        if (Mathf.Approximately(_lastAspectRatio, newAspectRatio)) 
+        if (Mathf.Approximately(_lastAspectRatio, newAspectRatio) && _currentTextureObject.width == Screen.width && _currentTextureObject.height == Screen.height) 
         {
           return;
         }

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Assets.BrateVex.Scripts.Infra;
 using UnityEngine;
 
@@ -87,7 +88,9 @@ namespace Assets.BrateVex.Scripts.GUI
             if (CloseButton)
             {
                 // A close click sends ResolveModalWindow to this window with no parameter.
-                var gUIEventListener = CloseButton.gameObject.GetComponent<GUIEventListener>() ?? CloseButton.gameObject.AddComponent<GUIEventListener>();
+                var gUIEventListener = CloseButton.gameObject.GetComponent<GUIEventListener>();
+                if (gUIEventListener == null)
+                    gUIEventListener = CloseButton.gameObject.AddComponent<GUIEventListener>();
                 gUIEventListener.TargetGameObject = gameObject;
                 gUIEventListener.OnClickMethodName = "ResolveModalWindow";
             }
@@ -159,7 +162,10 @@ namespace Assets.BrateVex.Scripts.GUI
                 return;
             }
 
-            // StartCoroutine needs this GameObject to be active.
+            // StartCoroutine needs this GameObject to be active. A state transition replaces a
+            // resolution already running, so the window is taken off the stack only once.
+            if (_resolvingWindow)
+                StopAllCoroutines();
             _resolvingWindow = true;
             StartCoroutine(ResolveModalWindowCoRoutine(stateTransition));
         }
@@ -195,8 +201,9 @@ namespace Assets.BrateVex.Scripts.GUI
                 yield break;
             }
 
-            // The stack is popped on each completed resolution, forced or not.
-            ModalGuiControllersStack.Pop();
+            // Each completed resolution, forced or not, takes this window off the stack, wherever
+            // it stands in it.
+            ModalGuiControllersStack = new Stack<ModalGUIController>(ModalGuiControllersStack.Where(modal => modal != this).Reverse());
 
             // Time should be running back
             if (PauseTimeScale) {

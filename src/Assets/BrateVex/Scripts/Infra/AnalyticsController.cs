@@ -117,6 +117,7 @@ namespace Assets.BrateVex.Scripts.Infra
             // This is added after the cached parameters, so it throws if parameterName matches a
             // cached key. parameterValue must not be null.
             _parseVariablesDictionary.Add(parameterName, parameterValue.ToString());
+            _cacheAnalyticsParametersDict.Add(parameterName, parameterValue);
             ParseAnalytics.TrackEventAsync(eventName.Replace(':', '.'), _parseVariablesDictionary);
             Analytics.CustomEvent(eventName, _cacheAnalyticsParametersDict);
 

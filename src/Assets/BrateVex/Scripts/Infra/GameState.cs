@@ -269,8 +269,10 @@ namespace Assets.BrateVex.Scripts.Infra
             }
 
             // The list is cleared whether or not panels were destroyed; panels that were kept are
-            // found again through the hierarchy.
-            _instantiatedPanels.Clear();
+            // found again through the hierarchy. On a restart it is kept, since LoadState does not
+            // look the panels up again and OnStateEnabled re-enables them from it.
+            if (!isRestart)
+                _instantiatedPanels.Clear();
         }
     }
 }
