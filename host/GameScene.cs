@@ -207,8 +207,7 @@ namespace Host
             Button(t, "getCoins", gui, "getCoins_ButtonClick", "Get coins");
             Button(t, "showTutorial", gui, "showTutorial_ButtonClick", "How to play");
             gui.FacebookLoginButton = Button(t, "facebookLogin", gui, "facebookLogin_ButtonClick");
-            // MainMenuGUI writes this label only when the log-in state changes: logged out to start.
-            gui.FacebookLoginLabel = Label(gui.FacebookLoginButton.transform, "FacebookLoginLabel", Language.Get("Misc_Login"));
+            gui.FacebookLoginLabel = Label(gui.FacebookLoginButton.transform, "FacebookLoginLabel");
             gui.UserPictureTexture = Texture(t, "UserPictureTexture");
             gui.UserPictureTexture.enabled = false;
             return Prefab(go);
@@ -236,8 +235,7 @@ namespace Host
             var t = go.transform;
             gui.ScoreLabel = Label(t, "ScoreLabel");
             gui.ComboLabel = Label(t, "ComboLabel");
-            // InGameGUI writes the coins only when they change from 0.
-            gui.CoinsLabel = Label(t, "CoinsLabel", "0");
+            gui.CoinsLabel = Label(t, "CoinsLabel");
             gui.BarHighlightSprite = Sprite2D(t, "BarHighlightSprite");
             gui.AmmoGaugeSlider = Add<UISlider>(Go("AmmoGaugeSlider", t));
             gui.AmmoGaugeSlider.foregroundWidget = Sprite2D(gui.AmmoGaugeSlider.transform, "AmmoGaugeForeground");

@@ -200,7 +200,6 @@ public class CenserScript : MonoBehaviour {
 			rightFlame.ShotScriptGroup.Add(leftFlame);
 			rightFlame.ShotScriptGroup.Add(baseShot);
 		}
-		AudioController.Play("PopeShoots");
 	}
 
 	private ShotScript ShootProjectile(Quaternion baseRotation, float angleFromCenser = 0) {

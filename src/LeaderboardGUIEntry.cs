@@ -12,6 +12,8 @@ public class LeaderboardGUIEntry : MonoBehaviour
 
     private PlayerData _currentPlayerData;
 
+    private Coroutine _waitForPictureCoroutine;
+
     public void UpdateEntry(int position, PlayerData playerData, bool isCurrentUser = false)
     {
         _currentPlayerData = playerData;
@@ -19,7 +21,7 @@ public class LeaderboardGUIEntry : MonoBehaviour
         if (_currentPlayerData.FacebookPicture != null)
             PlayerImageTexture.mainTexture = _currentPlayerData.FacebookPicture;
         else
-            Game.Instance.StartCoroutine(WaitForPicture());
+            _waitForPictureCoroutine = Game.Instance.StartCoroutine(WaitForPicture());
 
         PlayerPositionLabel.text = string.Format("#{0}", position);
         // Split(null) splits on any whitespace, so only the first word of the name is shown; an
@@ -53,7 +55,7 @@ public class LeaderboardGUIEntry : MonoBehaviour
         }
 
         // Polls once per frame with no timeout; it only ends when some loader assigns
-        // FacebookPicture or when OnDisable stops coroutines.
+        // FacebookPicture or when OnDisable stops it.
         while (_currentPlayerData.FacebookPicture == null)
             yield return null;
 
@@ -62,11 +64,13 @@ public class LeaderboardGUIEntry : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops only coroutines started on this component; WaitForPicture is started on Game.Instance,
-    /// so it is not stopped here.
+    /// WaitForPicture runs on Game.Instance, as the entry may still be inactive when it is filled,
+    /// so it is stopped here by its handle. The next UpdateEntry starts it again.
     /// </summary>
     public void OnDisable()
     {
         StopAllCoroutines();
+        if (_waitForPictureCoroutine != null && Game.Instance)
+            Game.Instance.StopCoroutine(_waitForPictureCoroutine);
     }
 }

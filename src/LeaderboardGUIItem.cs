@@ -75,6 +75,7 @@ public class LeaderboardGUIItem : MonoBehaviour
         if (!ParseController.Instance.GotLoginCredentials(ParseController.SocialPlatform.Facebook))
         {
             FacebookLoginButton.gameObject.SetActive(true);
+            InviteFriendsButton.gameObject.SetActive(false);
             return;
         }
 

@@ -566,7 +566,7 @@ public class PlayerData
         ParseController.DebugParseUser(currentUser);
 
         Task saveUserDataTask = currentUser.SaveAsync();
-        Game.Instance.StartCoroutine(WaitOnlineSaveCoRoutine(saveUserDataTask));
+        Game.Instance.StartCoroutine(WaitOnlineSaveCoRoutine(saveUserDataTask, LastSaveDate));
 
         return true;
     }
@@ -576,7 +576,7 @@ public class PlayerData
     /// again so LoadData can see the sync. A cancelled or failed upload leaves the dates apart, so
     /// the next load treats local data as unsynced.
     /// </summary>
-    private IEnumerator WaitOnlineSaveCoRoutine(Task saveUserDataTask)
+    private IEnumerator WaitOnlineSaveCoRoutine(Task saveUserDataTask, string saveDate)
     {
         while (!saveUserDataTask.IsCompleted)
             yield return new WaitForEndOfFrame();
@@ -591,7 +591,8 @@ public class PlayerData
         }
         else
         {
-            LastInternetSaveDate = LastSaveDate;
+            // The date of the save this upload carried, not a later one still uploading.
+            LastInternetSaveDate = saveDate;
             SaveDataToPlayerPrefs();
 
             Debug.Log(
@@ -626,7 +627,7 @@ public class PlayerData
 
     public List<PlayerData> FriendsPlayerDataAggregate;
 
-    private Dictionary<string, PlayerData> _worldPlayerDataByFbID;
+    private Dictionary<string, PlayerData> _worldPlayerDataByFbID = new Dictionary<string, PlayerData>();
 
     /// <summary>
     /// Replaces the friends dictionary as a whole instead of merging into it. Dictionary.Add throws
@@ -714,7 +715,11 @@ public class PlayerData
         while (!userQuery.IsCompleted)
             yield return new WaitForEndOfFrame();
 
-        results.AddRange(userQuery.Result);
+        // A failed query leaves the list empty; the refresh is still signalled.
+        if (userQuery.IsFaulted || userQuery.IsCanceled)
+            Debug.LogError("[PlayerData] Friends' highscores query failed: " + userQuery.Exception);
+        else
+            results.AddRange(userQuery.Result);
 
         Debug.Log(string.Format("[PlayerData] Got {0} results", results.Count()));
 
@@ -762,11 +767,16 @@ public class PlayerData
                     userParseObject.Get<string>(KeyUserName),
                     userParseObject.Get<long>(KeyHighScore)));
 
-                var targetPlayerData = _worldPlayerDataByFbID[userParseObject.Get<string>(KeyFacebookID)];
+                PlayerData targetPlayerData;
+                _worldPlayerDataByFbID.TryGetValue(userParseObject.Get<string>(KeyFacebookID), out targetPlayerData);
 
                 var playerData = new PlayerData();
                 playerData.FacebookID = userParseObject.Get<string>(KeyFacebookID);
                 playerData.PlayerName = userParseObject.Get<string>(KeyUserName);
+
+                // A user not seen before is kept under its Facebook id.
+                if (targetPlayerData == null)
+                    targetPlayerData = _worldPlayerDataByFbID[playerData.FacebookID] = playerData;
 
                 targetPlayerData.HighScore = userParseObject.Get<long>(KeyHighScore);
             }
@@ -908,7 +918,8 @@ public class PlayerData
 
         yield return www;
 
-        callback(www.texture);
+        // A failed download hands on null, as texture gives a placeholder then.
+        callback(string.IsNullOrEmpty(www.error) ? www.texture : null);
     }
 
     private void OnGetFacebookPicture(Texture2D texture)

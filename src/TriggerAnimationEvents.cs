@@ -90,7 +90,7 @@ public class TriggerAnimationEvents : MonoBehaviour {
                 var hit = new RaycastHit();
                 // Each instance raycasts only its own collider, up to 100 units, so overlapping
                 // objects can all react to one tap.
-                if (GetComponent<Collider>() && GetComponent<Collider>().Raycast(ray, out hit, 100.0f)) {
+                if (EnableClickEvents && GetComponent<Collider>() && GetComponent<Collider>().Raycast(ray, out hit, 100.0f)) {
                     //the object identified by hit.transform was clicked
                     TriggerClick();
                 }

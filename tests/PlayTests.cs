@@ -109,6 +109,13 @@ namespace Tests
                 Assert.Contains("label ComboLabel: COMBO x2", screen);
                 Assert.Contains("hud +2", screen);
                 Assert.Empty(Alive());
+
+                // Facing right mirrors the sprite, in each life of a pooled enemy.
+                var right = Enemy(-2, 0);
+                Assert.True(right.transform.localScale.x < 0);
+                ObjectPoolController.Destroy(right.gameObject);
+                Assert.Same(right, Enemy(-2, 0));
+                Assert.True(right.transform.localScale.x < 0);
                 Assert.Empty(game.Errors);
             }
         }

@@ -182,6 +182,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine); }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
+        public void StopCoroutine(Coroutine routine) { routine.Stop(); }
 
     }
 

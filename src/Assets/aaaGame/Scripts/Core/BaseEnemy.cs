@@ -77,10 +77,13 @@ namespace Assets.aaaGame.Scripts.Core
             // along transform.up.
             Quaternion targetRotation = Quaternion.FromToRotation(transform.up, target - transform.position);
             transform.rotation = targetRotation;
-            // Enemies facing right get their X scale flipped. Calling this again on the same
-            // instance flips it again, since the sign is toggled, not set.
+            // Enemies facing right get a negative X scale, the others a positive one. The sign is
+            // set, not toggled, so a pooled enemy flipped in its last life faces the right way.
             if (Vector2.Dot(Vector2.right, transform.up) > 0) {
-                transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
+                transform.localScale = new Vector3(-Mathf.Abs(transform.localScale.x), transform.localScale.y, transform.localScale.z);
+            }
+            else {
+                transform.localScale = new Vector3(Mathf.Abs(transform.localScale.x), transform.localScale.y, transform.localScale.z);
             }
         }
 

@@ -58,7 +58,10 @@ namespace Assets.aaaGame.Scripts.GUI
 			SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("pauseGame", SendMessageOptions.DontRequireReceiver);
 		}
 
-		private int _lastCoinValue;
+		/// <summary>
+		/// Starts at -1 so the first update always writes the label, even with zero coins.
+		/// </summary>
+		private int _lastCoinValue = -1;
 
 		public override void OnGUIEnabledTasks () {
 

@@ -124,7 +124,7 @@ namespace Assets.aaaGame.Scripts.GUI
 				SetUserPicture(SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.FacebookPicture);
 			}
 
-			TryUpdateFacebookLoginStatus ();
+			TryUpdateFacebookLoginStatus (true);
 		}
 
 		public void Update() {
