@@ -79,12 +79,11 @@ namespace Assets.aaaGame.Scripts.Core
             transform.rotation = targetRotation;
             // Enemies facing right get a negative X scale, the others a positive one. The sign is
             // set, not toggled, so a pooled enemy flipped in its last life faces the right way.
+            var scaleX = Mathf.Abs(transform.localScale.x);
             if (Vector2.Dot(Vector2.right, transform.up) > 0) {
-                transform.localScale = new Vector3(-Mathf.Abs(transform.localScale.x), transform.localScale.y, transform.localScale.z);
+                scaleX = -scaleX;
             }
-            else {
-                transform.localScale = new Vector3(Mathf.Abs(transform.localScale.x), transform.localScale.y, transform.localScale.z);
-            }
+            transform.localScale = new Vector3(scaleX, transform.localScale.y, transform.localScale.z);
         }
 
         private EnemyState _state;
