@@ -755,6 +755,13 @@ public class PlayerData
         // Skips users whose score equals the current player's, including the player.
         ParseUser.Query.WhereGreaterThan(KeyHighScore, Game.Instance.CurrentPlayerData.HighScore).Or().WhereLessThan(KeyHighScore, Game.Instance.CurrentPlayerData.HighScore).OrderByDescending(KeyHighScore).ThenByDescending(KeyUserName).FindAsync().ContinueWith(t =>
         {
+            // A failed query updates nothing, as with the friends' query.
+            if (t.IsFaulted || t.IsCanceled)
+            {
+                Debug.LogError("[PlayerData] World highscores query failed: " + t.Exception);
+                return;
+            }
+
             IEnumerable<ParseUser> results = t.Result;
 
             Debug.Log(string.Format("[PlayerData] Got {0} results", results.Count()));
