@@ -166,7 +166,7 @@ namespace Assets.BrateVex.Scripts.Billing
         {
             if (_purchaseInProgress)
             {
-                SingletonMonoBehaviour<PanelController>.Instance.ShowDialog(Language.Get("Billing_PurchaseAlreadyInProgress"),
+                PanelController.Instance.ShowDialog(Language.Get("Billing_PurchaseAlreadyInProgress"),
                         Language.Get("Misc_Ok"));
                 return;
             }
@@ -174,8 +174,8 @@ namespace Assets.BrateVex.Scripts.Billing
 
             Debug.LogFormat("Initializing Purchase: {0}", baseProduct.PackageID);
             Handheld.StartActivityIndicator();
-            SingletonMonoBehaviour<PanelController>.Instance.LoadingController.SetLoadingState(true);
-            SingletonMonoBehaviour<AnalyticsController>.Instance.TrackPurchaseStart(baseProduct);
+            PanelController.Instance.LoadingController.SetLoadingState(true);
+            AnalyticsController.Instance.TrackPurchaseStart(baseProduct);
             Debug.LogFormat("_storeController.InitiatePurchase({0})", baseProduct.PackageID);
             _storeController.InitiatePurchase(baseProduct.PackageID);
         }
@@ -229,11 +229,11 @@ namespace Assets.BrateVex.Scripts.Billing
 
 
             // Report Purchase to Analytics server
-            SingletonMonoBehaviour<AnalyticsController>.Instance.TrackBusinessEvent(e.purchasedProduct.metadata.isoCurrencyCode, e.purchasedProduct.metadata.localizedPrice, powerupCategory, e.purchasedProduct.definition.id, null, e.purchasedProduct.receipt, e.purchasedProduct.transactionID);
+            AnalyticsController.Instance.TrackBusinessEvent(e.purchasedProduct.metadata.isoCurrencyCode, e.purchasedProduct.metadata.localizedPrice, powerupCategory, e.purchasedProduct.definition.id, null, e.purchasedProduct.receipt, e.purchasedProduct.transactionID);
 
             // Reset UI
             Handheld.StopActivityIndicator();
-            SingletonMonoBehaviour<PanelController>.Instance.LoadingController.SetLoadingState(false);
+            PanelController.Instance.LoadingController.SetLoadingState(false);
 
             return PurchaseProcessingResult.Complete;
         }
@@ -245,7 +245,7 @@ namespace Assets.BrateVex.Scripts.Billing
               
             // Reset UI
             Handheld.StopActivityIndicator();
-            SingletonMonoBehaviour<PanelController>.Instance.LoadingController.SetLoadingState(false);
+            PanelController.Instance.LoadingController.SetLoadingState(false);
 
             Debug.LogFormat("[{0}] Purchase failed: {1}", item.definition.id, purchaseFailureReason);
         }

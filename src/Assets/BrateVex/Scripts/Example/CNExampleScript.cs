@@ -76,20 +76,20 @@ namespace Assets.BrateVex.Scripts.Example
         {
             Log("ChangeToState1_ButtonClick");
             //you can change up to 3 transitions
-            SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("ChangeToState1", SendMessageOptions.DontRequireReceiver);
+            GameStateMachine.Instance.CurrentState.SendMessage("ChangeToState1", SendMessageOptions.DontRequireReceiver);
         }
 
         public void ChangeToState2_ButtonClick()
         {
             Log("ChangeToState2_ButtonClick");
             //you can change up to 3 transitions
-            SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("ChangeToState2", SendMessageOptions.DontRequireReceiver);
+            GameStateMachine.Instance.CurrentState.SendMessage("ChangeToState2", SendMessageOptions.DontRequireReceiver);
         }
 
         public void ChangeToState3_ButtonClick()
         {
             Log("ChangeToState3_ButtonClick");
-            SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("ChangeToState3", SendMessageOptions.DontRequireReceiver);
+            GameStateMachine.Instance.CurrentState.SendMessage("ChangeToState3", SendMessageOptions.DontRequireReceiver);
         }
 
         public void ShowDialog_ButtonClick()
@@ -103,7 +103,7 @@ namespace Assets.BrateVex.Scripts.Example
         System.Collections.IEnumerator ShowDialogCoRoutine()
         {
             var otherMsgs = new string[] {"lol"};
-            var future = SingletonMonoBehaviour<PanelController>.Instance.ShowDialog("CONTENT TEXT", "OK", "NOOO!",
+            var future = PanelController.Instance.ShowDialog("CONTENT TEXT", "OK", "NOOO!",
                 otherMsgs);
 
             while (!future.IsFinished) yield return 0;
@@ -138,20 +138,20 @@ namespace Assets.BrateVex.Scripts.Example
         {
             Log("ChangeToState1_ButtonClick");
             //you can change up to 3 transitions
-            SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("ChangeToState1", SendMessageOptions.DontRequireReceiver);
+            GameStateMachine.Instance.CurrentState.SendMessage("ChangeToState1", SendMessageOptions.DontRequireReceiver);
         }
 
         public void ChangeToState2_ButtonClick()
         {
             Log("ChangeToState2_ButtonClick");
             //you can change up to 3 transitions
-            SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("ChangeToState2", SendMessageOptions.DontRequireReceiver);
+            GameStateMachine.Instance.CurrentState.SendMessage("ChangeToState2", SendMessageOptions.DontRequireReceiver);
         }
 
         public void ChangeToState3_ButtonClick()
         {
             Log("ChangeToState3_ButtonClick");
-            SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("ChangeToState3", SendMessageOptions.DontRequireReceiver);
+            GameStateMachine.Instance.CurrentState.SendMessage("ChangeToState3", SendMessageOptions.DontRequireReceiver);
         }
     }
 
@@ -183,20 +183,20 @@ namespace Assets.BrateVex.Scripts.Example
         {
             Log("ChangeToState1_ButtonClick");
             //you can change up to 3 transitions
-            SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("ChangeToState1", SendMessageOptions.DontRequireReceiver);
+            GameStateMachine.Instance.CurrentState.SendMessage("ChangeToState1", SendMessageOptions.DontRequireReceiver);
         }
 
         public void ChangeToState2_ButtonClick()
         {
             Log("ChangeToState2_ButtonClick");
             //you can change up to 3 transitions
-            SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("ChangeToState2", SendMessageOptions.DontRequireReceiver);
+            GameStateMachine.Instance.CurrentState.SendMessage("ChangeToState2", SendMessageOptions.DontRequireReceiver);
         }
 
         public void ChangeToState3_ButtonClick()
         {
             Log("ChangeToState3_ButtonClick");
-            SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("ChangeToState3", SendMessageOptions.DontRequireReceiver);
+            GameStateMachine.Instance.CurrentState.SendMessage("ChangeToState3", SendMessageOptions.DontRequireReceiver);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Assets.BrateVex.Scripts.GUI
             // This places the panel one above every panel under the PanelController. When there
             // are no panels the highest depth is -10, so the panel gets -9.
             var currentDepth = panel.depth;
-            panel.depth = 1 + SingletonMonoBehaviour<PanelController>.Instance.GetHighestPanelDepth();
+            panel.depth = 1 + PanelController.Instance.GetHighestPanelDepth();
 
             // Base Panel
             var baseDepth = panel.depth;
@@ -43,7 +43,7 @@ namespace Assets.BrateVex.Scripts.GUI
             // The old depth is read before it is overwritten, because each child's offset is
             // measured from it.
             var currentDepth = panel.depth;
-            panel.depth = -50 + SingletonMonoBehaviour<PanelController>.Instance.GetLowestPanelDepth();
+            panel.depth = -50 + PanelController.Instance.GetLowestPanelDepth();
 
             // Base Panel
             var newDepth = panel.depth;

@@ -211,7 +211,7 @@ namespace Assets.BrateVex.Scripts.Infra
         public void CheckScore(long score)
         {
             // LastScore is always overwritten, even when the run did not beat the high score.
-            SingletonMonoBehaviour<Game>.Instance.LastScore = score;
+            Game.Instance.LastScore = score;
 
             // Strictly greater, so a tie leaves the high score unchanged.
             if (score > CurrentPlayerData.HighScore)

@@ -98,7 +98,7 @@ namespace Assets.BrateVex.Scripts.Social
 				ParseUser.LogOut();
 			}
 			// Facebook logout runs whether or not a Parse user existed.
-			SingletonMonoBehaviour<FacebookController>.Instance.Logout(clearData);
+			FacebookController.Instance.Logout(clearData);
 
 			if (clearData)
 			{

@@ -16,7 +16,7 @@ namespace Assets.aaaGame.Scripts.Core
                 // Looked up once and cached; if the current state is not an InGameState this stays
                 // null and is looked up again on every access.
                 if (_currentInGameState == null) {
-                    _currentInGameState = SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState as InGameState;
+                    _currentInGameState = GameStateMachine.Instance.CurrentState as InGameState;
                 }
                 return _currentInGameState;
             }

@@ -18,7 +18,7 @@ namespace Assets.aaaGame.Scripts.GUI
 
 		public void watchVideo_ButtonClick() {
 
-			SingletonMonoBehaviour<UnityAdsController>.Instance.PlayVideo();
+			UnityAdsController.Instance.PlayVideo();
 		}
 
 		protected override void InitDialogTasks () {
@@ -26,9 +26,9 @@ namespace Assets.aaaGame.Scripts.GUI
 			TryBringHeaderPanelToFront (false);
 
 			// Populate grid
-			for(var i=0; i<SingletonMonoBehaviour<Game>.Instance.ProductsConfiguration.CoinPackages.Length; i++) {
+			for(var i=0; i<Game.Instance.ProductsConfiguration.CoinPackages.Length; i++) {
 
-				var currentCoinPackage = SingletonMonoBehaviour<Game>.Instance.ProductsConfiguration.CoinPackages[i];
+				var currentCoinPackage = Game.Instance.ProductsConfiguration.CoinPackages[i];
 
 				if(currentCoinPackage.EnabledInGame == false) continue;
 
@@ -40,7 +40,7 @@ namespace Assets.aaaGame.Scripts.GUI
 
 		protected override IEnumerator ResolveModalWindowTasks () {
 
-			HeaderGUI headerGUI = SingletonMonoBehaviour<PanelController>.Instance.GetComponentInChildren<HeaderGUI> ();
+			HeaderGUI headerGUI = PanelController.Instance.GetComponentInChildren<HeaderGUI> ();
 
 			if (headerGUI) {
 

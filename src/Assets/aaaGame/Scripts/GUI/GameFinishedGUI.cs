@@ -26,7 +26,7 @@ namespace Assets.aaaGame.Scripts.GUI
 
         public void relicStore_ButtonClick()
         {
-            SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("showRelicsStore");
+            GameStateMachine.Instance.CurrentState.SendMessage("showRelicsStore");
         }
 
         public void onFacebookLoginStatus()
@@ -37,19 +37,19 @@ namespace Assets.aaaGame.Scripts.GUI
 
         public void backToMainMenu_ButtonClick()
         {
-            SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("backToMainMenu", SendMessageOptions.DontRequireReceiver);
+            GameStateMachine.Instance.CurrentState.SendMessage("backToMainMenu", SendMessageOptions.DontRequireReceiver);
         }
 
         public void startGame_ButtonClick()
         {
-            SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("startGame", SendMessageOptions.DontRequireReceiver);
+            GameStateMachine.Instance.CurrentState.SendMessage("startGame", SendMessageOptions.DontRequireReceiver);
         }
 
         public override void OnGUIEnabledTasks()
         {
             // The result state shows game-finished and restart texts; any other state shows the
             // leaderboard texts.
-            if(SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState is GameResultState)
+            if(GameStateMachine.Instance.CurrentState is GameResultState)
             {
                 TitleLabel.text = Language.Get("GameFinishedPanel_TitleGameFinished");
                 PlayButtonLabel.text = Language.Get("GameFinishedPanel_Restart").ToUpper();
@@ -71,7 +71,7 @@ namespace Assets.aaaGame.Scripts.GUI
 
             // The interstitial ad is shown only after a finished round, not when the panel is
             // opened from elsewhere.
-            if( SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState is GameResultState)
+            if( GameStateMachine.Instance.CurrentState is GameResultState)
                 Game.Instance.WaitFrameAndShowAd();
 
             LeaderboardsScopeButton.gameObject.SetActive(FB.IsLoggedIn);

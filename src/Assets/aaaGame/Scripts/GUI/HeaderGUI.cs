@@ -72,7 +72,7 @@ namespace Assets.aaaGame.Scripts.GUI
             }
             else
             {
-                SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("showCoinStore");
+                GameStateMachine.Instance.CurrentState.SendMessage("showCoinStore");
             }
         }
 

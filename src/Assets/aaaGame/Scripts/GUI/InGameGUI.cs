@@ -55,7 +55,7 @@ namespace Assets.aaaGame.Scripts.GUI
 
 		public void pause_ButtonClick() {
 
-			SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("pauseGame", SendMessageOptions.DontRequireReceiver);
+			GameStateMachine.Instance.CurrentState.SendMessage("pauseGame", SendMessageOptions.DontRequireReceiver);
 		}
 
 		/// <summary>
@@ -69,13 +69,13 @@ namespace Assets.aaaGame.Scripts.GUI
 
 			// The cast assumes this panel is only enabled while the state machine is in an
 			// InGameState; any other state throws here.
-			_currentInGameState = (InGameState)SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState;
+			_currentInGameState = (InGameState)GameStateMachine.Instance.CurrentState;
 		
 			ComboLabel.enabled = false;
 
 			// Cached once per enable, so a character or censer swapped mid-round is not picked up
 			// until the panel is re-enabled.
-			_currentCenserScript = SingletonMonoBehaviour<Game>.Instance.CurrentCharacterController.Censer;
+			_currentCenserScript = Game.Instance.CurrentCharacterController.Censer;
 		
 		}
 
@@ -116,14 +116,14 @@ namespace Assets.aaaGame.Scripts.GUI
 
 			if (!PowerupTweenScale.enabled) { PowerupTweenScale.enabled = true; }
 			
-			if (SingletonMonoBehaviour<Game>.Instance.CurrentActivePowerup != null) {
+			if (Game.Instance.CurrentActivePowerup != null) {
 
-				PowerupObtainedLabel.text = Language.Get(SingletonMonoBehaviour<Game>.Instance.CurrentActivePowerup.PowerupObject.TriggerFeedbackLabel);
-				PowerupObtainedLabel.color = SingletonMonoBehaviour<Game>.Instance.CurrentActivePowerup.PowerupObject.TriggerFeedbackLabelColor;
+				PowerupObtainedLabel.text = Language.Get(Game.Instance.CurrentActivePowerup.PowerupObject.TriggerFeedbackLabel);
+				PowerupObtainedLabel.color = Game.Instance.CurrentActivePowerup.PowerupObject.TriggerFeedbackLabelColor;
 
-				if (!String.IsNullOrEmpty(SingletonMonoBehaviour<Game>.Instance.CurrentActivePowerup.PowerupObject.TriggerFeedbackAudio)) {
+				if (!String.IsNullOrEmpty(Game.Instance.CurrentActivePowerup.PowerupObject.TriggerFeedbackAudio)) {
 
-					AudioController.Play(SingletonMonoBehaviour<Game>.Instance.CurrentActivePowerup.PowerupObject.TriggerFeedbackAudio);
+					AudioController.Play(Game.Instance.CurrentActivePowerup.PowerupObject.TriggerFeedbackAudio);
 				}
 			}
 
@@ -139,14 +139,14 @@ namespace Assets.aaaGame.Scripts.GUI
 
 			// Only touches the label when the value changes, avoiding a string allocation every
 			// frame.
-			if(_lastCoinValue ==  SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.Coins) {
+			if(_lastCoinValue ==  Game.Instance.CurrentPlayerData.Coins) {
 
 				return;
 			}
 
-			_lastCoinValue = SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.Coins;
+			_lastCoinValue = Game.Instance.CurrentPlayerData.Coins;
 				
-			CoinsLabel.text = SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.Coins.ToString();
+			CoinsLabel.text = Game.Instance.CurrentPlayerData.Coins.ToString();
 		}
 
 		private void UpdateAmmoGauge() {
@@ -155,7 +155,7 @@ namespace Assets.aaaGame.Scripts.GUI
 
 			// One shot's share of the gauge: with ShotsPerAmmoGauge 6 this is about 0.167. A value
 			// of 0 makes it infinite.
-			float oneUnitAmount = 1.0f / SingletonMonoBehaviour<Game>.Instance.GameConfiguration.ShotsPerAmmoGauge;
+			float oneUnitAmount = 1.0f / Game.Instance.GameConfiguration.ShotsPerAmmoGauge;
 			bool canShoot = _currentCenserScript && (_currentCenserScript.CurrentAmmoGaugeValue >= oneUnitAmount);
 
 
@@ -182,11 +182,11 @@ namespace Assets.aaaGame.Scripts.GUI
 				if (_currentCenserScript.FrenzyActive || _currentCenserScript.BounceActive  || _currentCenserScript.IsShakingDevice || Mathf.Approximately(AmmoGaugeSlider.value, 1.0f)){
 
 					// Pulses per second: 2 blinks over 0.3 s gives about 6.67.
-					float blinkHertz = SingletonMonoBehaviour<Game>.Instance.GameConfiguration.AmmoGaugeBarBlinkAmount / SingletonMonoBehaviour<Game>.Instance.GameConfiguration.AmmoGaugeBarBlinkDuration;
+					float blinkHertz = Game.Instance.GameConfiguration.AmmoGaugeBarBlinkAmount / Game.Instance.GameConfiguration.AmmoGaugeBarBlinkDuration;
 					
 					// The absolute sine completes a half cycle every 1/blinkHertz seconds, so
 					// alpha swings between 0 and AmmoGaugeBlinkMaxAlpha, e.g. 0 to 0.3.
-					float alpha = Mathf.Clamp01(SingletonMonoBehaviour<Game>.Instance.GameConfiguration.AmmoGaugeBlinkMaxAlpha * Mathf.Abs(Mathf.Sin(Mathf.PI * blinkHertz * Time.time))); 
+					float alpha = Mathf.Clamp01(Game.Instance.GameConfiguration.AmmoGaugeBlinkMaxAlpha * Mathf.Abs(Mathf.Sin(Mathf.PI * blinkHertz * Time.time))); 
 
 					BarHighlightSprite.color = new Color(1.0f, 1.0f, 1.0f, alpha);
 				} else {

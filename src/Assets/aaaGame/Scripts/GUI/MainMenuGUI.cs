@@ -35,9 +35,9 @@ namespace Assets.aaaGame.Scripts.GUI
 		/// </summary>
 		public void onCoinAmountChanged() {
 
-			HighscoreLabel.text = string.Format (Language.Get ("MainMenuPanel_HighScore"), SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.HighScore);
+			HighscoreLabel.text = string.Format (Language.Get ("MainMenuPanel_HighScore"), Game.Instance.CurrentPlayerData.HighScore);
 
-			var powerUpsAvailable = SingletonMonoBehaviour<Game>.Instance.ProductsConfiguration.CheckAvailablePowerups();
+			var powerUpsAvailable = Game.Instance.ProductsConfiguration.CheckAvailablePowerups();
 
 			PowerupsTweenColor.enabled = powerUpsAvailable;
 
@@ -51,15 +51,15 @@ namespace Assets.aaaGame.Scripts.GUI
 
 		public void leaderboards_ButtonClick() {
 
-			SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("showLeaderBoards");
+			GameStateMachine.Instance.CurrentState.SendMessage("showLeaderBoards");
 		}
 
 		public void relicStore_ButtonClick() {
-			SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("showRelicsStore");
+			GameStateMachine.Instance.CurrentState.SendMessage("showRelicsStore");
 		}
 
 		public void getCoins_ButtonClick() {
-			SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("showCoinStore");
+			GameStateMachine.Instance.CurrentState.SendMessage("showCoinStore");
 		}
 
 		public void facebookLogin_ButtonClick() {
@@ -68,22 +68,22 @@ namespace Assets.aaaGame.Scripts.GUI
 			// Facebook SDK.
 			if (FB.IsLoggedIn == true) {
 
-				SingletonMonoBehaviour<ParseController>.Instance.Logout(false);							
+				ParseController.Instance.Logout(false);							
 			} else {
 
-				SingletonMonoBehaviour<FacebookController>.Instance.CallFBLogin(null);
+				FacebookController.Instance.CallFBLogin(null);
 			}
 		}
 
 		public void showTutorial_ButtonClick() {
 
-			SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("showTutorial", SendMessageOptions.DontRequireReceiver);
+			GameStateMachine.Instance.CurrentState.SendMessage("showTutorial", SendMessageOptions.DontRequireReceiver);
 		}
 
 		
 		public void startGame_ButtonClick() {
 		
-			SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("startGame", SendMessageOptions.DontRequireReceiver);
+			GameStateMachine.Instance.CurrentState.SendMessage("startGame", SendMessageOptions.DontRequireReceiver);
 		}
 
 		/// <summary>
@@ -108,9 +108,9 @@ namespace Assets.aaaGame.Scripts.GUI
 
 		public override void OnGUIEnabledTasks () {
 
-			HighscoreLabel.text = string.Format (Language.Get ("MainMenuPanel_HighScore"), SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.HighScore);
+			HighscoreLabel.text = string.Format (Language.Get ("MainMenuPanel_HighScore"), Game.Instance.CurrentPlayerData.HighScore);
 
-			var powerUpsAvailable = SingletonMonoBehaviour<Game>.Instance.ProductsConfiguration.CheckAvailablePowerups();
+			var powerUpsAvailable = Game.Instance.ProductsConfiguration.CheckAvailablePowerups();
 			
 			PowerupsTweenColor.enabled = powerUpsAvailable;
 			
@@ -119,9 +119,9 @@ namespace Assets.aaaGame.Scripts.GUI
 				PowerupsTweenColor.GetComponent<UILabel>().color = PowerupsTweenColor.from;
 			}
 
-			if(SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.FacebookPicture != null) {
+			if(Game.Instance.CurrentPlayerData.FacebookPicture != null) {
 
-				SetUserPicture(SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.FacebookPicture);
+				SetUserPicture(Game.Instance.CurrentPlayerData.FacebookPicture);
 			}
 
 			TryUpdateFacebookLoginStatus (true);

@@ -42,12 +42,12 @@ namespace Assets.aaaGame.Scripts.GUI
 			if(UIToggle.current == MusicDisabledToggle) {
 			
 				// The toggles mean "disabled", so their value is inverted before it is applied.
-				SingletonMonoBehaviour<Game>.Instance.SetMusicActive(!toggleStatus, true);	
+				Game.Instance.SetMusicActive(!toggleStatus, true);	
 			}
 			
 			if(UIToggle.current == SfxDisabledToggle) {
 				
-				SingletonMonoBehaviour<Game>.Instance.SetSfxActive(!toggleStatus, true);	
+				Game.Instance.SetSfxActive(!toggleStatus, true);	
 			}
 
 
@@ -61,7 +61,7 @@ namespace Assets.aaaGame.Scripts.GUI
 
 		public void pause_ButtonClick() {
 
-			SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("pauseGame", SendMessageOptions.DontRequireReceiver);
+			GameStateMachine.Instance.CurrentState.SendMessage("pauseGame", SendMessageOptions.DontRequireReceiver);
 		}
 
 		public void startGame_ButtonClick() {
@@ -71,7 +71,7 @@ namespace Assets.aaaGame.Scripts.GUI
 
 		private IEnumerator RestartGameConfirmationCoRoutine() {
 
-			var dialogFuture = SingletonMonoBehaviour<PanelController>.Instance.ShowDialog(Language.Get("GameFinishedPanel_RestartConfirmation"), Language.Get("Misc_Yes"), Language.Get("Misc_No"), null);
+			var dialogFuture = PanelController.Instance.ShowDialog(Language.Get("GameFinishedPanel_RestartConfirmation"), Language.Get("Misc_Yes"), Language.Get("Misc_No"), null);
 
 			// Polls once per frame until the dialog returns; only a YES restarts the game.
 			while (dialogFuture.IsFinished == false) { yield return new WaitForEndOfFrame(); }			
@@ -80,13 +80,13 @@ namespace Assets.aaaGame.Scripts.GUI
 			
 			if(response == (int)DIALOGRESPONSE.YES) { 
 			
-				SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("restartGame", SendMessageOptions.DontRequireReceiver); 	
+				GameStateMachine.Instance.CurrentState.SendMessage("restartGame", SendMessageOptions.DontRequireReceiver); 	
 			}
 		}
 
 		public void mainMenu_ButtonClick() {
 
-			SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("backToMainMenu", SendMessageOptions.DontRequireReceiver);
+			GameStateMachine.Instance.CurrentState.SendMessage("backToMainMenu", SendMessageOptions.DontRequireReceiver);
 		}
 
 		public override void OnGUIEnabledTasks () {
@@ -95,12 +95,12 @@ namespace Assets.aaaGame.Scripts.GUI
 			Time.timeScale = 0f;
 			AudioController.PauseMusic (0.0f);
 
-			SfxDisabledToggle.value = !SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.SFXEnabled;
-			MusicDisabledToggle.value = !SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.MusicEnabled;
+			SfxDisabledToggle.value = !Game.Instance.CurrentPlayerData.SFXEnabled;
+			MusicDisabledToggle.value = !Game.Instance.CurrentPlayerData.MusicEnabled;
 		
 			// Assumes the current state is an InGameState; pausing from any other state throws.
-			LastScoreLabel.text = string.Format ("{0}", ((InGameState)SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState).Score);
-			HighScoreLabel.text = string.Format ("{0}", SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.HighScore);
+			LastScoreLabel.text = string.Format ("{0}", ((InGameState)GameStateMachine.Instance.CurrentState).Score);
+			HighScoreLabel.text = string.Format ("{0}", Game.Instance.CurrentPlayerData.HighScore);
 
 			// Share
 			LeaderboardsScopeButton.gameObject.SetActive (FB.IsLoggedIn);
@@ -108,9 +108,9 @@ namespace Assets.aaaGame.Scripts.GUI
 			LeaderboardGuiItem.UpdateLeaderboard (LeaderboardScopeEnum.Friends);
 
 			// Must stay balanced with DecreaseTopBannerStack in OnGUIDisabledTasks.
-			SingletonMonoBehaviour<AdMobController>.Instance.IncreaseTopBannerStack ();
+			AdMobController.Instance.IncreaseTopBannerStack ();
 
-			SingletonMonoBehaviour<Game>.Instance.WaitFrameAndShowAd ();
+			Game.Instance.WaitFrameAndShowAd ();
 
 			SendToBack (null);
 
@@ -141,16 +141,16 @@ namespace Assets.aaaGame.Scripts.GUI
 			}
 
 			// Keeps the tap that closed the menu from being read as a shot.
-			SingletonMonoBehaviour<Game>.Instance.StartCoroutine(SingletonMonoBehaviour<InputManager>.Instance.IgnoreFireInputShortPeriod ());
+			Game.Instance.StartCoroutine(InputManager.Instance.IgnoreFireInputShortPeriod ());
 
 			Time.timeScale = 1f;
 
-			if (SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.MusicEnabled) {
+			if (Game.Instance.CurrentPlayerData.MusicEnabled) {
 					
 				AudioController.UnpauseMusic (0.0f);
 			}
 
-			SingletonMonoBehaviour<AdMobController>.Instance.DecreaseTopBannerStack ();
+			AdMobController.Instance.DecreaseTopBannerStack ();
 		}
 
 		protected override void AwakeTasks () {

@@ -27,14 +27,14 @@ namespace Assets.aaaGame.Scripts.GUI
 
 			Debug.Log ("[PlayerDataConflictModalGUI] Init dialog tasks");
 
-			LocalSaveDate.text = SingletonMonoBehaviour<Game>.Instance.ConflictLocalPlayerData.LastSaveDate;
-			LocalScore.text = SingletonMonoBehaviour<Game>.Instance.ConflictLocalPlayerData.HighScore.ToString();
-			LocalCoins.text = SingletonMonoBehaviour<Game>.Instance.ConflictLocalPlayerData.Coins.ToString();
-			OnlineSaveDate.text = SingletonMonoBehaviour<Game>.Instance.ConflictOnlinePlayerData.LastSaveDate;
-			OnlineScore.text = SingletonMonoBehaviour<Game>.Instance.ConflictOnlinePlayerData.HighScore.ToString();
-			OnlineCoins.text = SingletonMonoBehaviour<Game>.Instance.ConflictOnlinePlayerData.Coins.ToString();
+			LocalSaveDate.text = Game.Instance.ConflictLocalPlayerData.LastSaveDate;
+			LocalScore.text = Game.Instance.ConflictLocalPlayerData.HighScore.ToString();
+			LocalCoins.text = Game.Instance.ConflictLocalPlayerData.Coins.ToString();
+			OnlineSaveDate.text = Game.Instance.ConflictOnlinePlayerData.LastSaveDate;
+			OnlineScore.text = Game.Instance.ConflictOnlinePlayerData.HighScore.ToString();
+			OnlineCoins.text = Game.Instance.ConflictOnlinePlayerData.Coins.ToString();
 
-			var fadeController = SingletonMonoBehaviour<PanelController>.Instance.GetComponentInChildren<FadeController> ();
+			var fadeController = PanelController.Instance.GetComponentInChildren<FadeController> ();
 
 			if (fadeController) {
 
@@ -61,10 +61,10 @@ namespace Assets.aaaGame.Scripts.GUI
 			// Anything other than the local toggle being on picks the online save.
 			if (LocalToggle.value) {
 
-				SingletonMonoBehaviour<Game>.Instance.ConflictFuturePlayerData.Value = SingletonMonoBehaviour<Game>.Instance.ConflictLocalPlayerData;
+				Game.Instance.ConflictFuturePlayerData.Value = Game.Instance.ConflictLocalPlayerData;
 			} else {
 
-				SingletonMonoBehaviour<Game>.Instance.ConflictFuturePlayerData.Value = SingletonMonoBehaviour<Game>.Instance.ConflictOnlinePlayerData;
+				Game.Instance.ConflictFuturePlayerData.Value = Game.Instance.ConflictOnlinePlayerData;
 			}
 
 			yield break;

@@ -14,7 +14,7 @@ namespace Assets.aaaGame.Scripts.GUI
 		/// </summary>
 		protected void TryBringHeaderPanelToFront (bool moreCoinsButtonEnabled = true) {
 			
-			HeaderGUI headerGUI = SingletonMonoBehaviour<PanelController>.Instance.GetComponentInChildren<HeaderGUI> ();
+			HeaderGUI headerGUI = PanelController.Instance.GetComponentInChildren<HeaderGUI> ();
 
 			if (headerGUI) {
 

@@ -20,7 +20,7 @@ namespace Assets.aaaGame.Scripts.GUI
 
 		public void getCoins_ButtonClick() {
 			
-			SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("showCoinStore");
+			GameStateMachine.Instance.CurrentState.SendMessage("showCoinStore");
 		}
 
 		public UIButton RestorePurchasesButton;
@@ -32,7 +32,7 @@ namespace Assets.aaaGame.Scripts.GUI
 
 		private IEnumerator RestorePurchasesCoRoutine() {
 		
-			var dialogFuture = SingletonMonoBehaviour<PanelController>.Instance.ShowDialog("Deseja restaurar as compras feitas na App Store neste dispositivo?", "SIM", "NÃO", null);
+			var dialogFuture = PanelController.Instance.ShowDialog("Deseja restaurar as compras feitas na App Store neste dispositivo?", "SIM", "NÃO", null);
 
 			while (dialogFuture.IsFinished == false) { yield return new WaitForEndOfFrame(); }			
 
@@ -40,7 +40,7 @@ namespace Assets.aaaGame.Scripts.GUI
 			
 			if(response == (int)DIALOGRESPONSE.YES) {
 			
-				SingletonMonoBehaviour<BillingController>.Instance.RestoreTransactions();
+				BillingController.Instance.RestoreTransactions();
 			}
 		}
 
@@ -52,7 +52,7 @@ namespace Assets.aaaGame.Scripts.GUI
 			
 			TryBringHeaderPanelToFront ();
 
-			SingletonMonoBehaviour<AdMobController>.Instance.IncreaseTopBannerStack();
+			AdMobController.Instance.IncreaseTopBannerStack();
 
 			// Restore stays hidden whenever the store opens.
 			RestorePurchasesButton.gameObject.SetActive(false);
@@ -62,13 +62,13 @@ namespace Assets.aaaGame.Scripts.GUI
 
 			// While a purchase is still running, this closing is flagged to be ignored; the store
 			// stays open, so its banner stays up too.
-			if (SingletonMonoBehaviour<BillingController>.Instance.PowerupPurchaseInProgress) {
+			if (BillingController.Instance.PowerupPurchaseInProgress) {
 
 				IgnoreCurrentWindowResolution = true;
 				yield break;
 			}
 			
-			SingletonMonoBehaviour<AdMobController>.Instance.DecreaseTopBannerStack();			
+			AdMobController.Instance.DecreaseTopBannerStack();			
 
 			yield break;
 		}
@@ -95,9 +95,9 @@ namespace Assets.aaaGame.Scripts.GUI
 			yield return new WaitForEndOfFrame();
 			
 			// Populate grid
-			for(var i=0; i<SingletonMonoBehaviour<Game>.Instance.ProductsConfiguration.PowerupObjects.Length; i++) {
+			for(var i=0; i<Game.Instance.ProductsConfiguration.PowerupObjects.Length; i++) {
 				
-				var currentPowerupObject = SingletonMonoBehaviour<Game>.Instance.ProductsConfiguration.PowerupObjects[i];
+				var currentPowerupObject = Game.Instance.ProductsConfiguration.PowerupObjects[i];
 				
 				// Power-ups disabled in game never get a store item.
 				if(currentPowerupObject.EnabledInGame == false) continue;

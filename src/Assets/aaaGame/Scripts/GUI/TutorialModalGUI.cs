@@ -18,8 +18,8 @@ namespace Assets.aaaGame.Scripts.GUI
 			// complete.
 			if(ResolutionWasForced == false) {
 			
-				SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.TutorialComplete = true;
-				SingletonMonoBehaviour<Game>.Instance.CurrentPlayerData.SaveData();
+				Game.Instance.CurrentPlayerData.TutorialComplete = true;
+				Game.Instance.CurrentPlayerData.SaveData();
 			}
 
 			yield break;

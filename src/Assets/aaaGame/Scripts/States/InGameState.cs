@@ -93,7 +93,7 @@ namespace Assets.aaaGame.Scripts.States
             InGameGUI.DisablePauseButton();
             game.CheckScore(Score);
             game.CurrentPlayerData.SaveData();
-            SingletonMonoBehaviour<GameStateMachine>.Instance.ChangeState(typeof(GameResultState));
+            GameStateMachine.Instance.ChangeState(typeof(GameResultState));
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace Assets.aaaGame.Scripts.States
         public void restartGame()
         {
             ClosePausePanel();
-            SingletonMonoBehaviour<GameStateMachine>.Instance.RestartState();
+            GameStateMachine.Instance.RestartState();
         }
 
         private void ClosePausePanel()

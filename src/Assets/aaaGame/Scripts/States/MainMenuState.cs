@@ -6,7 +6,7 @@ namespace Assets.aaaGame.Scripts.States
     {
         public void showLeaderBoards()
         {
-            SingletonMonoBehaviour<GameStateMachine>.Instance.ChangeState(typeof(LeaderboardsState));
+            GameStateMachine.Instance.ChangeState(typeof(LeaderboardsState));
         }
 
         public void showTutorial()

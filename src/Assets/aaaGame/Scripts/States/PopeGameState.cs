@@ -34,12 +34,12 @@ namespace Assets.aaaGame.Scripts.States
 
         public void startGame()
         {
-            SingletonMonoBehaviour<GameStateMachine>.Instance.ChangeState(typeof(InGameState));
+            GameStateMachine.Instance.ChangeState(typeof(InGameState));
         }
 
         public void backToMainMenu()
         {
-            SingletonMonoBehaviour<GameStateMachine>.Instance.ChangeState(typeof(MainMenuState));
+            GameStateMachine.Instance.ChangeState(typeof(MainMenuState));
         }
 
         public void showRelicsStore()

@@ -45,7 +45,7 @@ namespace Assets.aaaGame.Scripts.Core.Coins {
             }
             this.SpawnParticle(ParticleHit);
             // Sent by name; the current state needs a triggerCoin method, or Unity logs an error.
-            SingletonMonoBehaviour<GameStateMachine>.Instance.CurrentState.SendMessage("triggerCoin", Value);
+            GameStateMachine.Instance.CurrentState.SendMessage("triggerCoin", Value);
 
             // Destroy this object
             ObjectPoolController.Destroy(gameObject);
