@@ -249,7 +249,7 @@ public class CenserScript : MonoBehaviour {
 
 		// Cue alpha fades from 0 to 1 over DirectionCueFadeInTime, counted from when it turns on.
 		ShotDirectionCueSpriteRenderer.color = new Color(1, 1, 1, Mathf.InverseLerp(_lastShotDirectionCueFadeIn, _lastShotDirectionCueFadeIn + Game.Instance.GameConfiguration.DirectionCueFadeInTime, Time.time));
-		ShotDirectionCueSpriteRenderer.transform.position = (Vector3)((Vector2)transform.position + InputManager.Instance.CurrentShotinputVector.normalized * Game.Instance.GameConfiguration.DirectionCueDistance);
+		ShotDirectionCueSpriteRenderer.transform.position = (Vector2)transform.position + InputManager.Instance.CurrentShotinputVector.normalized * Game.Instance.GameConfiguration.DirectionCueDistance;
 		ShotDirectionCueSpriteRenderer.transform.rotation = Quaternion.FromToRotation (Vector3.up, InputManager.Instance.CurrentShotinputVector);
 	}
 

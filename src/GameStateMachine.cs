@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Assets.BrateVex.Scripts.Infra;
 using UnityEngine;
 
 /// <summary>
@@ -8,16 +9,16 @@ using UnityEngine;
 /// ValidPreviousStates and running load, hide and show steps in order.
 /// </summary>
 public sealed class GameStateMachine : SingletonMonoBehaviour<GameStateMachine> {
-    private Assets.BrateVex.Scripts.Infra.GameState[] _availableGameStates;
-    private Stack<Assets.BrateVex.Scripts.Infra.GameState> _previousStates;
+    private GameState[] _availableGameStates;
+    private Stack<GameState> _previousStates;
 
-    public Assets.BrateVex.Scripts.Infra.GameState InitialState;
-    public Assets.BrateVex.Scripts.Infra.GameState CurrentState;
+    public GameState InitialState;
+    public GameState CurrentState;
 
     public System.Action OnStateChanged;
 
-    public void Init(Assets.BrateVex.Scripts.Infra.Future setInitialStateFuture) {
-        _previousStates = new Stack<Assets.BrateVex.Scripts.Infra.GameState>();
+    public void Init(Future setInitialStateFuture) {
+        _previousStates = new Stack<GameState>();
 
         if (InitialState == null) {
             Debug.LogError("[GameStateMachine] Initial State is NULL!!!");
@@ -25,7 +26,7 @@ public sealed class GameStateMachine : SingletonMonoBehaviour<GameStateMachine> 
         }
 
         //Get the possible game states. 
-        _availableGameStates = GetComponentsInChildren<Assets.BrateVex.Scripts.Infra.GameState>();
+        _availableGameStates = GetComponentsInChildren<GameState>();
 
         //Deactivate GameStates. 
         for (int i = 0; i < _availableGameStates.Length; i++) {
@@ -36,7 +37,7 @@ public sealed class GameStateMachine : SingletonMonoBehaviour<GameStateMachine> 
         ChangeState(InitialState.GetType(), setInitialStateFuture);
     }
 
-    public Assets.BrateVex.Scripts.Infra.GameState PreviousState() {
+    public GameState PreviousState() {
         if (_previousStates.Count == 0) {
             return null;
         }
@@ -47,21 +48,21 @@ public sealed class GameStateMachine : SingletonMonoBehaviour<GameStateMachine> 
     /// <summary>
     /// Needs CurrentState to be set; it re-enters the same state and skips the transition check.
     /// </summary>
-    public void RestartState(Assets.BrateVex.Scripts.Infra.Future changeStateFuture = null, bool fadeScreen = false) {
+    public void RestartState(Future changeStateFuture = null, bool fadeScreen = false) {
         ChangeState(CurrentState.GetType(), changeStateFuture, fadeScreen, true);
     }
 
-    public void ChangeState(System.Type stateType, Assets.BrateVex.Scripts.Infra.Future changeStateFuture = null, bool fadeScreen = false) {
+    public void ChangeState(System.Type stateType, Future changeStateFuture = null, bool fadeScreen = false) {
         ChangeState(stateType, changeStateFuture, fadeScreen, false);
     }
 
-    private void ChangeState(System.Type stateType, Assets.BrateVex.Scripts.Infra.Future changeStateFuture, bool fadeScreen, bool isRestart) {
+    private void ChangeState(System.Type stateType, Future changeStateFuture, bool fadeScreen, bool isRestart) {
         // The coroutine always gets a future to report into, even when the caller passes none.
         if (changeStateFuture == null) {
-            changeStateFuture = new Assets.BrateVex.Scripts.Infra.Future();
+            changeStateFuture = new Future();
         }
 
-        Assets.BrateVex.Scripts.Infra.GameState nextState = null;
+        GameState nextState = null;
 
         for (int i = 0; i < _availableGameStates.Length; i++) {
             // Matches the exact type only, so subclasses don't match; the first match wins.
@@ -87,7 +88,7 @@ public sealed class GameStateMachine : SingletonMonoBehaviour<GameStateMachine> 
         }
     }
 
-    private IEnumerator ChangeStateCoRoutine(Assets.BrateVex.Scripts.Infra.GameState nextState, Assets.BrateVex.Scripts.Infra.Future changeStateFuture, bool isRestart) {
+    private IEnumerator ChangeStateCoRoutine(GameState nextState, Future changeStateFuture, bool isRestart) {
 
         //Validate state change. 
 
@@ -104,7 +105,7 @@ public sealed class GameStateMachine : SingletonMonoBehaviour<GameStateMachine> 
         }
 
         //Load state. 
-        Assets.BrateVex.Scripts.Infra.Future loadStateFuture = new Assets.BrateVex.Scripts.Infra.Future();
+        Future loadStateFuture = new Future();
         // Pushed before loading so PreviousState() returns the outgoing state during LoadState;
         // popped again if loading fails.
         _previousStates.Push(CurrentState);
@@ -129,7 +130,7 @@ public sealed class GameStateMachine : SingletonMonoBehaviour<GameStateMachine> 
         CurrentState = nextState;
         yield return StartCoroutine(nextState.OnStateEnabled());
 
-        Assets.BrateVex.Scripts.Infra.GameState previousState = PreviousState();
+        GameState previousState = PreviousState();
         Debug.Log(String.Format("[GameStateMachine] State Transition Succesful: {0} --> {1}"
                                        , previousState == null ? "Initial State" : PreviousState().GetType().ToString()
                                        , CurrentState.GetType()));
@@ -142,7 +143,7 @@ public sealed class GameStateMachine : SingletonMonoBehaviour<GameStateMachine> 
         }
     }
 
-    private bool ValidateStateChange(Assets.BrateVex.Scripts.Infra.GameState nextState, bool isRestart) {
+    private bool ValidateStateChange(GameState nextState, bool isRestart) {
         Debug.Log("VALIDATING STATE CHANGE!");
 
         // An empty ValidPreviousStates list rejects every change, restarts included.

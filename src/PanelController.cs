@@ -82,7 +82,6 @@ public sealed class PanelController : SingletonMonoBehaviour<PanelController> {
     /// <summary>
     public Future ShowModalWindow(Type modalType) {
       // The created controller is discarded; only the future is returned.
-      ModalGUIController _;
       return ShowModalWindow(modalType, out _);
     }
 
@@ -140,7 +139,7 @@ public sealed class PanelController : SingletonMonoBehaviour<PanelController> {
     private GameObject CreatePanelGameObject(GameObject panelPrefab)
     {
         // Instantiating dialog
-        var panelGO = (GameObject) Instantiate(panelPrefab, UICamera.transform.position, UICamera.transform.rotation);
+        var panelGO = Instantiate(panelPrefab, UICamera.transform.position, UICamera.transform.rotation);
 
         // Make panel as a UI child and reset things
         panelGO.transform.parent = UICamera.transform;

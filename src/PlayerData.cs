@@ -328,7 +328,7 @@ public class PlayerData
                 Game.Instance.ConflictOnlinePlayerData = onlinePlayerData;
                 Game.Instance.ConflictFuturePlayerData = future;
 
-                PanelController.Instance.ShowModalWindow(typeof(Assets.aaaGame.Scripts.GUI.PlayerDataConflictModalGUI));
+                PanelController.Instance.ShowModalWindow(typeof(PlayerDataConflictModalGUI));
                 return future;
             }
         }
@@ -451,9 +451,7 @@ public class PlayerData
 
         if (parseUser.ContainsKey(PlayerData.KeyHardCurrencyPowerups))
         {
-            var loadedJsonList = parseUser.Get<List<object>>(PlayerData.KeyHardCurrencyPowerups);
-
-            var loadedList = loadedJsonList.ToList();
+            var loadedList = parseUser.Get<List<object>>(PlayerData.KeyHardCurrencyPowerups);
 
             playerData.HardCurrencyPowerups = new List<string>();
 
@@ -899,7 +897,7 @@ public class PlayerData
 
         var url = FacebookUtils.GetPictureURL(FacebookID, 128, 128);
 
-        Facebook.Unity.FB.API(url, HttpMethod.GET, delegate(IGraphResult result)
+        FB.API(url, HttpMethod.GET, delegate(IGraphResult result)
         {
             if (result.Error != null)
             {

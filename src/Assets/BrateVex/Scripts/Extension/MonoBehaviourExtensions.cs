@@ -10,7 +10,7 @@ namespace Assets.BrateVex.Scripts.Extension
         /// </summary>
         public static void SpawnParticle(this MonoBehaviour behaviour, GameObject particleGameObject)
         {
-            var particle = (GameObject)Object.Instantiate(particleGameObject, behaviour.transform.position, Quaternion.identity);
+            var particle = Object.Instantiate(particleGameObject, behaviour.transform.position, Quaternion.identity);
             particle.SetActive(true);
             for (int i = 0; i < particle.transform.childCount; i++)
             {

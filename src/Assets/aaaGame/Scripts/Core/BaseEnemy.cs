@@ -72,10 +72,9 @@ namespace Assets.aaaGame.Scripts.Core
         public void SetTargetPosition(Vector3 targetPosition, bool targettingPope) {
             TargetPosition = targetPosition;
             TargettingPope = targettingPope;
-            var target = TargetPosition;
             // Turns the sprite's up axis toward the target, because FixedUpdate moves the enemy
             // along transform.up.
-            Quaternion targetRotation = Quaternion.FromToRotation(transform.up, target - transform.position);
+            Quaternion targetRotation = Quaternion.FromToRotation(transform.up, TargetPosition - transform.position);
             transform.rotation = targetRotation;
             // Enemies facing right get a negative X scale, the others a positive one. The sign is
             // set, not toggled, so a pooled enemy flipped in its last life faces the right way.
@@ -178,7 +177,7 @@ namespace Assets.aaaGame.Scripts.Core
                 Game.Instance.StartCoroutine(Killed());
             }
             // Restarts the glow timer that UpdateHitGlow reads.
-            _lastHit = UnityEngine.Time.time;
+            _lastHit = Time.time;
         }
 
         private bool TrySpawnCoin() {
@@ -297,10 +296,10 @@ namespace Assets.aaaGame.Scripts.Core
             Debug.LogWarning("SPAWNING PARTICLE");
             // Created with Instantiate, not the pool, and activated with its direct children in
             // case the prefab was stored inactive.
-            var gameObject = (GameObject)Instantiate(particleGameObject, transform.position, Quaternion.identity);
-            gameObject.SetActive(true);
-            for (int i = 0; i < gameObject.transform.childCount; i++) {
-                gameObject.transform.GetChild(i).gameObject.SetActive(true);
+            var particle = Instantiate(particleGameObject, transform.position, Quaternion.identity);
+            particle.SetActive(true);
+            for (int i = 0; i < particle.transform.childCount; i++) {
+                particle.transform.GetChild(i).gameObject.SetActive(true);
             }
         }
     }

@@ -38,7 +38,7 @@ namespace Assets.aaaGame.Scripts.States
 
             var game = Game.Instance;
             game.CurrentCharacterPrefab = game.GameConfiguration.DefaultCharacterPrefab;
-            game.CurrentCharacterController = ((GameObject)Instantiate(game.CurrentCharacterPrefab)).GetComponent<PopeCharacterController>();
+            game.CurrentCharacterController = Instantiate(game.CurrentCharacterPrefab).GetComponent<PopeCharacterController>();
 
             foreach (var powerup in game.ProductsConfiguration.PowerupObjects)
             {
