@@ -79,7 +79,7 @@ public class CenserScript : MonoBehaviour {
     public float CurrentShakePowerupBonus { get; set; }
 
     private Vector3 _lastInputAcceleration;
-    private float _deltaAcelerationMag;
+    private float _deltaAccelerationMagnitude;
     private float _lastDeviceShakeTime = -1;
 	public void Update() {
 	    if (Game.Instance.CurrentCharacterController && Game.Instance.CurrentCharacterController.IsDead) {
@@ -99,9 +99,9 @@ public class CenserScript : MonoBehaviour {
         if (CurrentShakePowerupBonus > 0) {
             Vector3 inputAcceleration = Input.acceleration;
             if (!inputAcceleration.Equals(_lastInputAcceleration)) {
-                var futureDeviceMotion = (inputAcceleration - _lastInputAcceleration);
-                _deltaAcelerationMag = futureDeviceMotion.magnitude;
-                if (_deltaAcelerationMag > Game.Instance.ProductsConfiguration.ShakeRequiredToActivatePowerup) {
+                var deviceMotion = (inputAcceleration - _lastInputAcceleration);
+                _deltaAccelerationMagnitude = deviceMotion.magnitude;
+                if (_deltaAccelerationMagnitude > Game.Instance.ProductsConfiguration.ShakeRequiredToActivatePowerup) {
                     _lastDeviceShakeTime = Time.time;
                 }
                 _lastInputAcceleration = inputAcceleration;
@@ -156,7 +156,7 @@ public class CenserScript : MonoBehaviour {
 				    Shoot();
 				    // Cost per shot is 1/ShotsPerAmmoGauge; with 4 shots a full gauge empties
 				    // after the fourth.
-				    _currentAmmoGaugeValue = Mathf.Max(0, _currentAmmoGaugeValue - _ammoGaugeRequiredToShoot);
+				    _currentAmmoGaugeValue = Mathf.Max(0, _currentAmmoGaugeValue - AmmoGaugeRequiredToShoot);
 				    if (Mathf.Approximately(0, _currentAmmoGaugeValue)) {
 						CenserDepleted();
 				    }
@@ -178,7 +178,7 @@ public class CenserScript : MonoBehaviour {
 	/// <summary>
 	/// One shot's share of the gauge; a float division, as ShotsPerAmmoGauge is an int.
 	/// </summary>
-	float _ammoGaugeRequiredToShoot { get { return 1f/Game.Instance.GameConfiguration.ShotsPerAmmoGauge; } }
+	float AmmoGaugeRequiredToShoot { get { return 1f/Game.Instance.GameConfiguration.ShotsPerAmmoGauge; } }
 
 	public void Shoot() {
 		AudioController.Play("PopeShoots");

@@ -103,11 +103,11 @@ public sealed class DialogGUIController : BaseGUIController {
         buttonLabel.text = optionMsg;
 
         // Setuping OnClick behaviour
-        var bclistener = dialogButtonGO.GetComponent<GUIEventListener>() ?? dialogButtonGO.AddComponent<GUIEventListener>();
+        var buttonListener = dialogButtonGO.GetComponent<GUIEventListener>() ?? dialogButtonGO.AddComponent<GUIEventListener>();
         // Clicking sends ResolveDialog to this dialog with the option index as a string.
-        bclistener.TargetGameObject = gameObject;
-        bclistener.OnClickMethodName = "ResolveDialog";
-        bclistener.OnClickParameter = optionIndex.ToString();
+        buttonListener.TargetGameObject = gameObject;
+        buttonListener.OnClickMethodName = "ResolveDialog";
+        buttonListener.OnClickParameter = optionIndex.ToString();
 
         // Prefix the name of the button with its option index
         dialogButtonGO.name = string.Format("{0}_{1}", optionIndex, dialogButtonGO.name);

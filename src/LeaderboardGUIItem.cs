@@ -104,10 +104,10 @@ public class LeaderboardGUIItem : MonoBehaviour
         aux = aux.OrderByDescending(x => x.HighScore).ToList();
 
         var currentPlayerIndex = aux.IndexOf(Game.Instance.CurrentPlayerData);
-        var guiIndex = Mathf.Min(SortedLeaderboardEntries.Length, aux.Count);
+        var shownEntriesCount = Mathf.Min(SortedLeaderboardEntries.Length, aux.Count);
 
         // Everyone fits in the pool, so all players are shown from rank 1.
-        if (aux.Count <= guiIndex)
+        if (aux.Count <= shownEntriesCount)
         {
             for (var i = 0; i < aux.Count; i++)
             {

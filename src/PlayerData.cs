@@ -430,8 +430,8 @@ public class PlayerData
 
         if (parseUser.ContainsKey(PlayerData.KeyPowerupRanks))
         {
-            var loadedList = parseUser.Get<Dictionary<string, object>>(PlayerData.KeyPowerupRanks);
-            foreach (KeyValuePair<string, object> data in loadedList)
+            var loadedRanks = parseUser.Get<Dictionary<string, object>>(PlayerData.KeyPowerupRanks);
+            foreach (KeyValuePair<string, object> data in loadedRanks)
             {
                 // Parse returns the rank values as plain objects, and whole numbers can come back
                 // as a wider type. Going through ToString and int.Parse accepts either.
@@ -865,9 +865,9 @@ public class PlayerData
 
     public IEnumerator RefreshFriendsPicturesCoRoutine()
     {
-        foreach (var playerDataByFbIdKe in FriendsPlayerDataByFbID)
+        foreach (var friendByFbId in FriendsPlayerDataByFbID)
         {
-            yield return Game.Instance.StartCoroutine(playerDataByFbIdKe.Value.LoadPictureCoRoutine(ParseController.SocialPlatform.Facebook));
+            yield return Game.Instance.StartCoroutine(friendByFbId.Value.LoadPictureCoRoutine(ParseController.SocialPlatform.Facebook));
         }
     }
 

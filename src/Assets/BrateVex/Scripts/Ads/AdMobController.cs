@@ -10,8 +10,8 @@ namespace Assets.BrateVex.Scripts.Ads
         private const string iOSAdUnitID = "ca-app-" + BrateVexPublisherID + "/0000000001";
         private const string AndroidAdUnitID = "ca-app-" + BrateVexPublisherID + "/0000000002";
 
-        private const string iOSInsterstitialUnityID = "ca-app-" + BrateVexPublisherID + "/0000000003";
-        private const string AndroidInsterstitialUnityID = "ca-app-" + BrateVexPublisherID +
+        private const string iOSInterstitialUnitID = "ca-app-" + BrateVexPublisherID + "/0000000003";
+        private const string AndroidInterstitialUnitID = "ca-app-" + BrateVexPublisherID +
                                                            "/0000000004";
 
         /// <summary>
@@ -20,7 +20,7 @@ namespace Assets.BrateVex.Scripts.Ads
         public int ShowAdsEveryXRequests = 5;
 
         private int _currentRequest = 0;
-        private bool _requestedInstertitial = false;
+        private bool _requestedInterstitial = false;
         private bool _showingTopBanner = false;
         private int _topBannerStack = 0;
 
@@ -36,7 +36,7 @@ namespace Assets.BrateVex.Scripts.Ads
 
         public void Update()
         {
-            if (!_requestedInstertitial)
+            if (!_requestedInterstitial)
                 RequestInterstitial();
 
             if (_topBannerStack > 0 && !_showingTopBanner)
@@ -84,9 +84,9 @@ namespace Assets.BrateVex.Scripts.Ads
 
         private void RequestInterstitial()
         {
-            _requestedInstertitial = true;
+            _requestedInterstitial = true;
 
-            AdMob.requestInterstital(AndroidInsterstitialUnityID, iOSInsterstitialUnityID);
+            AdMob.requestInterstital(AndroidInterstitialUnitID, iOSInterstitialUnitID);
         }
 
         public bool TryShowInterstitialAd()
@@ -114,7 +114,7 @@ namespace Assets.BrateVex.Scripts.Ads
             Handheld.StartActivityIndicator();
             AdMob.displayInterstital();
             Handheld.StopActivityIndicator();
-            _requestedInstertitial = false;
+            _requestedInterstitial = false;
         }
 
         public void TagUserAsChild()

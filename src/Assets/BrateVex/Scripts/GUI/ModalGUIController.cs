@@ -88,11 +88,11 @@ namespace Assets.BrateVex.Scripts.GUI
             if (CloseButton)
             {
                 // A close click sends ResolveModalWindow to this window with no parameter.
-                var gUIEventListener = CloseButton.gameObject.GetComponent<GUIEventListener>();
-                if (gUIEventListener == null)
-                    gUIEventListener = CloseButton.gameObject.AddComponent<GUIEventListener>();
-                gUIEventListener.TargetGameObject = gameObject;
-                gUIEventListener.OnClickMethodName = "ResolveModalWindow";
+                var closeButtonListener = CloseButton.gameObject.GetComponent<GUIEventListener>();
+                if (closeButtonListener == null)
+                    closeButtonListener = CloseButton.gameObject.AddComponent<GUIEventListener>();
+                closeButtonListener.TargetGameObject = gameObject;
+                closeButtonListener.OnClickMethodName = "ResolveModalWindow";
             }
 
             // Stops the game while the modal windows is up.
