@@ -145,7 +145,7 @@ namespace Assets.aaaGame.Scripts.Infra
             // Polls the dialog once per frame; button index 0 is "Yes".
             while (!future.IsFinished) { yield return 0; }
             _showingQuitDialog = false;
-            if (future.Value == 0)
+            if (future.Value == (int)DIALOGRESPONSE.YES)
             {
                 QuitGame();
             }
