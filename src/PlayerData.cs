@@ -343,10 +343,10 @@ public class PlayerData
     /// </summary>
     public static PlayerData LoadDataFromPlayerPrefs()
     {
-        if (!PlayerPrefs.HasKey(PlayerData.PlayerBaseKey))
-            return new PlayerData(PlayerData.PlayerBaseKey);
+        if (!PlayerPrefs.HasKey(PlayerBaseKey))
+            return new PlayerData(PlayerBaseKey);
 
-        var encryptedJsonData = PlayerPrefs.GetString(PlayerData.PlayerBaseKey);
+        var encryptedJsonData = PlayerPrefs.GetString(PlayerBaseKey);
 
         PlayerData playerData;
 
@@ -362,12 +362,12 @@ public class PlayerData
             if (playerData == null)
             {
                 Debug.LogError(string.Format("Creating new player data, since previous one was corrupted"));
-                return new PlayerData(PlayerData.PlayerBaseKey);
+                return new PlayerData(PlayerBaseKey);
             }
         }
         catch (Exception)
         {
-            return new PlayerData(PlayerData.PlayerBaseKey);
+            return new PlayerData(PlayerBaseKey);
         }
 
         return playerData;
@@ -428,9 +428,9 @@ public class PlayerData
         if (parseUser.ContainsKey(KeyCoins))
             playerData.Coins = parseUser.Get<int>(KeyCoins);
 
-        if (parseUser.ContainsKey(PlayerData.KeyPowerupRanks))
+        if (parseUser.ContainsKey(KeyPowerupRanks))
         {
-            var loadedRanks = parseUser.Get<Dictionary<string, object>>(PlayerData.KeyPowerupRanks);
+            var loadedRanks = parseUser.Get<Dictionary<string, object>>(KeyPowerupRanks);
             foreach (KeyValuePair<string, object> data in loadedRanks)
             {
                 // Parse returns the rank values as plain objects, and whole numbers can come back
@@ -449,9 +449,9 @@ public class PlayerData
             }
         }
 
-        if (parseUser.ContainsKey(PlayerData.KeyHardCurrencyPowerups))
+        if (parseUser.ContainsKey(KeyHardCurrencyPowerups))
         {
-            var loadedList = parseUser.Get<List<object>>(PlayerData.KeyHardCurrencyPowerups);
+            var loadedList = parseUser.Get<List<object>>(KeyHardCurrencyPowerups);
 
             playerData.HardCurrencyPowerups = new List<string>();
 
@@ -499,7 +499,7 @@ public class PlayerData
         Debug.Log(string.Format("[SAVE] Player Data Json: \n{0}", playerDataJson));
 
         var encryptedJsonData = SecurityHelper.Encrypt(playerDataJson);
-        PlayerPrefs.SetString(PlayerData.GetPlayerPrefsKey(this.PlayerId), encryptedJsonData);
+        PlayerPrefs.SetString(GetPlayerPrefsKey(this.PlayerId), encryptedJsonData);
         PlayerPrefs.Save();
     }
 

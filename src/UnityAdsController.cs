@@ -1,4 +1,5 @@
 using System;
+using Assets.BrateVex.Scripts.Billing;
 using Assets.BrateVex.Scripts.Infra;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -104,7 +105,7 @@ public class UnityAdsController : SingletonMonoBehaviour<UnityAdsController>
 
             AudioController.Play("BuyItem");
             // DontRequireReceiver lets panels without onCoinAmountChanged ignore the message.
-            PanelController.Instance.BroadcastMessage("onCoinAmountChanged", SendMessageOptions.DontRequireReceiver);
+            PanelController.Instance.BroadcastMessage(BillingController.RefreshCoinsEvent, SendMessageOptions.DontRequireReceiver);
 
             PanelController.Instance.ShowDialog(string.Format(Language.Get("Dialog_GotCoins"), Game.Instance.GameConfiguration.CoinRewardPerWatchedVideo), Language.Get("Misc_Ok"));
             Game.Instance.CurrentPlayerData.SaveData();
