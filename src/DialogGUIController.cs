@@ -103,7 +103,9 @@ public sealed class DialogGUIController : BaseGUIController {
         buttonLabel.text = optionMsg;
 
         // Setuping OnClick behaviour
-        var buttonListener = dialogButtonGO.GetComponent<GUIEventListener>() ?? dialogButtonGO.AddComponent<GUIEventListener>();
+        var buttonListener = dialogButtonGO.GetComponent<GUIEventListener>();
+        if (buttonListener == null)
+            buttonListener = dialogButtonGO.AddComponent<GUIEventListener>();
         // Clicking sends ResolveDialog to this dialog with the option index as a string.
         buttonListener.TargetGameObject = gameObject;
         buttonListener.OnClickMethodName = "ResolveDialog";

@@ -258,7 +258,9 @@ namespace Assets.aaaGame.Scripts.Core
             HUDText hudText = HUDRoot.HudRoot.HudText ?? HUDRoot.go.GetComponentInChildren<HUDText>();
 
             //Toggle Follow Script:
-            UIFollowTarget hudFollowTarget = hudText.gameObject.GetComponent<UIFollowTarget>() ?? hudText.gameObject.AddComponent<UIFollowTarget>();
+            UIFollowTarget hudFollowTarget = hudText.gameObject.GetComponent<UIFollowTarget>();
+            if (hudFollowTarget == null)
+                hudFollowTarget = hudText.gameObject.AddComponent<UIFollowTarget>();
             hudFollowTarget.target = transform;
             hudFollowTarget.gameCamera = Camera.main;
             hudFollowTarget.uiCamera = PanelController.Instance.UICamera.GetComponent<Camera>();
